@@ -1,0 +1,66 @@
+namespace game
+{
+	//List of achievement IDs
+	public enum AchievementName
+	{
+		/// <summary>
+		/// Values come from member order, starting at 0. Inserting or reordering a name shifts
+		/// every later value, which changes anything that stores or compares these as numbers. Add
+		/// new achievements at the end.
+		/// </summary>
+		Welcome,
+		CompleteFirstGame,
+		CompleteBoonGame,
+		ClearSingleHorizontal,
+		ClearSingleVertical,
+		ClearDoubleHorizontal,
+		ClearDoubleVertical,
+		ClearDoubleMixed,
+		ClearTripleHorizontal,
+		ClearTripleVertical,
+		ClearTripleMixed,
+		ClearQuadrupleHorizontal,
+		ClearQuadrupleVertical,
+		ClearQuadrupleMixed,
+		ClearQuintupleHorizontal,
+		ClearQuintupleVertical,
+		ClearQuintupleMixed,
+		ClearSextuple,
+		AllMultipliers,
+		TwoDoubles,
+		ThreeTriples,
+		FourQuadruples,
+		FiveQuintuples,
+		SixSextuples,
+		Ascending123,
+		Ascending456,
+		Ascending123456,
+		Descending321,
+		Descending654,
+		Descending654321,
+		PlayFewTimes,
+		PlayManyTimes,
+		Score1000,
+		Score5000,
+		Score10000,
+		Score25000,
+		Score50000,
+		Score100000,
+		TotalScore10000,
+		TotalScore50000,
+		TotalScore100000,
+		TotalScore500000,
+		TotalScore1000000,
+		BlockBooster,
+		MultiBoost,
+		Boost1x,
+		Boost2x,
+		Boost3x,
+		Boost4x,
+		Boost5x,
+		Boost6x,
+		SecretCopyright,
+		SecretLuckyNumber,
+		SecretDevSupport,
+	}
+}

@@ -1,0 +1,9 @@
+namespace game
+{
+/// <summary>
+/// Carries no data; the message type itself is the whole signal.
+/// </summary>
+public class CloseCreditsMessage : Message
+{
+}
+}

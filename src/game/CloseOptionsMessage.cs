@@ -1,0 +1,9 @@
+namespace game
+{
+    public class CloseOptionsMessage : Message
+    {
+        public CloseOptionsMessage()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace game
+{
+    public class GameOverMessage : Message
+    {
+        public GameOverMessage()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace game
+{
+    public class GameOverScreenFinishedMessage : Message
+    {
+        public GameOverScreenFinishedMessage()
+        {
+        }
+    }
+}

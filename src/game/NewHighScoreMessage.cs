@@ -1,0 +1,9 @@
+namespace game
+{
+    public class NewHighScoreMessage : Message
+    {
+        public NewHighScoreMessage()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace game
+{
+    public class OpenOptionsMessage : Message
+    {
+        public OpenOptionsMessage()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace game
+{
+    public class ResultScreenFinishedMessage : Message
+    {
+        public ResultScreenFinishedMessage()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace game
+{
+    public class StartGameMessage : Message
+    {
+        public StartGameMessage()
+        {
+        }
+    }
+}
