@@ -160,7 +160,7 @@ public class BlockPickArea : MonoBehaviour
 
         // The tail points away from the player's hand: right-handed players get it on the left.
         game.Side side = game.GameContext.gameSettings.handedness == game.Handedness.Right ? game.Side.Left : game.Side.Right;
-        BlockTail tail = m_block.tail;
+        BlockTileTail tail = m_block.tail;
         tail.Show(side);
 
         // Starts from the preview position set above, so the block visibly moves from the preview

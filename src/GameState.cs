@@ -230,7 +230,7 @@ public class GameState : MonoBehaviour
 		resultMessage.prevHighScore = m_scoreManager.highScore;
 		resultMessage.prevTotalScore = m_scoreManager.totalScore;
 
-		m_sfxPlayer.Play((int)game.SfxId.BestScore);
+		m_sfxPlayer.Play((int)game.SfxId.ResultScreen);
 	}
 
 	private void UpdatePlayingState()
@@ -512,7 +512,7 @@ public class GameState : MonoBehaviour
 
 	private bool HandleNewHighScoreMessage(game.IMessageProvider provider)
 	{
-		m_sfxPlayer.Play((int)game.SfxId.NewHighscore);
+		m_sfxPlayer.Play((int)game.SfxId.HighScore);
 
 		game.GameHelper.LogEvent(game.EventCategory.Game, game.EventAction.HighScore);
 
@@ -545,7 +545,7 @@ public class GameState : MonoBehaviour
 
 		if (m_board.TestSpaceForBlock(message.block))
 		{
-			m_sfxPlayer.Play((int)game.SfxId.PlaceBlock);
+			m_sfxPlayer.Play((int)game.SfxId.BlockWoosh);
 		}
 		else
 		{
@@ -628,7 +628,7 @@ public class GameState : MonoBehaviour
 
 	private bool HandlePickUpBlockMessage(game.IMessageProvider provider)
 	{
-		m_sfxPlayer.Play((int)game.SfxId.PickBlock);
+		m_sfxPlayer.Play((int)game.SfxId.Pickup);
 		return true;
 	}
 
@@ -636,10 +636,10 @@ public class GameState : MonoBehaviour
 	{
 		game.DropBlockSuccessMessage message = provider.GetMessage<game.DropBlockSuccessMessage>();
 
-		m_sfxPlayer.Play((int)game.SfxId.DropBlock);
+		m_sfxPlayer.Play((int)game.SfxId.DropSuccess);
 		if (message.numClearedLines > 0)
 		{
-			m_sfxPlayer.Play((int)game.SfxId.BlockCleared);
+			m_sfxPlayer.Play((int)game.SfxId.ClearLine);
 		}
 
 		if (message.numHorizontalLines > 0 || message.numVerticalLines > 0)
@@ -652,7 +652,7 @@ public class GameState : MonoBehaviour
 
 	private bool HandleDropBlockFailMessage(game.IMessageProvider provider)
 	{
-		m_sfxPlayer.Play((int)game.SfxId.FailPlaceBlock);
+		m_sfxPlayer.Play((int)game.SfxId.DropFail);
 		return true;
 	}
 
@@ -832,7 +832,7 @@ public class GameState : MonoBehaviour
 
 	private bool HandleMultiplierBoostedMessage(game.IMessageProvider provider)
 	{
-		m_sfxPlayer.Play((int)game.SfxId.MultiplierBoosted);
+		m_sfxPlayer.Play((int)game.SfxId.Boost);
 		return true;
 	}
 

@@ -60,6 +60,13 @@ public class UIButton : UnityEngine.MonoBehaviour
 		GameHelper.PlayButtonSound();
 	}
 
+	public void OnOptionsButtonPressed()
+	{
+		messageDispatcher.AddMessage<OpenOptionsMessage>();
+
+		GameHelper.PlayButtonSound();
+	}
+
 	#endregion
 	#region Settings Methods
 

@@ -36,6 +36,8 @@ namespace game
 		AdsFree,
 		MultiplierBoost,
 		SavegameLoadFailed,
-		SavegameCorrupted
+		SavegameCorrupted,
+		HeadStartBoostActive,
+		HeadStartBoostInactive
 	}
 }
