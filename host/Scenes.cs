@@ -65,8 +65,9 @@ namespace Host
             GameObject core = Obj("Core");
             core.tag = game.Constants.coreTag;
             core.AddComponent<PersistentObject>();
-            core.AddComponent<MessageCenter>();
+            // Input is read before the messages of the frame are dispatched.
             core.AddComponent<InputController>();
+            core.AddComponent<MessageCenter>();
             core.AddComponent<SavegameManager>();
             core.AddComponent<ScreenFader>();
             core.AddComponent<SceneLoader>();
