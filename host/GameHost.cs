@@ -147,9 +147,7 @@ namespace Host
         void Drop(int column, int row)
         {
             BlockPickArea pickArea = UnityEngine.Object.FindObjectOfType<BlockPickArea>();
-            Board board = UnityEngine.Object.FindObjectOfType<Board>();
-            BlockPicker picker = UnityEngine.Object.FindObjectOfType<BlockPicker>();
-            if (pickArea == null || board == null || !pickArea.hasBlock)
+            if (pickArea == null || !pickArea.hasBlock)
             {
                 Engine.Write("drop: there is no block to pick up");
                 return;
@@ -162,19 +160,27 @@ namespace Host
             for (int i = 0; i < 120 && IsTweening(block); i++)
                 Engine.Step();
 
-            float spacing = block.tileSize * block.transform.localScale.x;
+            Vector2 screen = TouchPointFor(block, column, row);
+            Touch(TouchPhase.Moved, screen, false);
+            Engine.Step();
+            Touch(TouchPhase.Ended, screen, false);
+            Engine.Run(0.1f);
+        }
+
+        /// The screen point under which the dragged block's top-left tile is over board cell column,
+        /// row (the block at its drag scale).
+        public static Vector2 TouchPointFor(Block block, int column, int row)
+        {
+            Board board = UnityEngine.Object.FindObjectOfType<Board>();
+            BlockPicker picker = UnityEngine.Object.FindObjectOfType<BlockPicker>();
+            float spacing = block.tileSize * picker.blockScale;
             Vector2 boardSize = board.boardSize;
             Vector3 boardOrigin = board.transform.position;
             Vector3 topLeft = new Vector3(boardOrigin.x - boardSize.x * 0.5f + (column + 0.5f) * board.cellSize,
                                           boardOrigin.y + boardSize.y * 0.5f - (row + 0.5f) * board.cellSize, 0f);
             Vector3 center = topLeft + new Vector3((block.columns - 1) * 0.5f * spacing, -(block.rows - 1) * 0.5f * spacing, 0f);
-            Vector3 finger = center - new Vector3(0f, picker.dragOffset + block.blockHeightUnits * 0.5f, 0f);
-            Vector2 screen = camera.WorldToScreenPoint(finger);
-
-            Touch(TouchPhase.Moved, screen, false);
-            Engine.Step();
-            Touch(TouchPhase.Ended, screen, false);
-            Engine.Run(0.1f);
+            Vector3 finger = center - new Vector3(0f, picker.dragOffset + block.rows * spacing * 0.5f, 0f);
+            return Camera.main.WorldToScreenPoint(finger);
         }
 
         static bool IsTweening(Block block)

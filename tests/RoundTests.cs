@@ -1,0 +1,294 @@
+// The round: blocks from the config, dragging and dropping, clearing lines, the boost meter, game
+// over, the saved session and handedness; then the rules they rest on.
+using System;
+using System.IO;
+using System.Linq;
+using game;
+using Host;
+using UnityEngine;
+using Xunit;
+
+public class RoundTests
+{
+    static Block current { get { return Play.Find<BlockPickArea>().currentBlock; } }
+    static Block preview { get { return Play.Find<BlockPreview>().currentBlock; } }
+    static Board board { get { return Play.Find<Board>(); } }
+    static ScoreManager scores { get { return Play.Find<ScoreManager>(); } }
+
+    static string Rows()
+    {
+        return string.Join("|", GameHost.BoardRows(board));
+    }
+
+    static void SetRows(params string[] rows)
+    {
+        Assert.True(board.SetBoardState(string.Join("|", rows).Replace('#', '1').Replace('.', '0'), Play.settings.skin, 1));
+    }
+
+    /// Row 0 and column 0 full but for the cells the block fills when its top-left is at 0,0.
+    static string[] RowAndColumnFor(Block block)
+    {
+        char[][] rows = Enumerable.Range(0, 8).Select(y => Enumerable.Range(0, 8).Select(x => x == 0 || y == 0 ? '#' : '.').ToArray()).ToArray();
+        for (int i = 0; i < block.tileCount; i++)
+            rows[block.GetTileRow(i)][block.GetTileColumn(i)] = '.';
+        return rows.Select(r => new string(r)).ToArray();
+    }
+
+    static string TouchAt(string phase, Block block, int column, int row)
+    {
+        Vector2 point = GameHost.TouchPointFor(block, column, row);
+        return FormattableString.Invariant($"{phase} {point.x} {point.y}");
+    }
+
+    static string PickAreaTouch()
+    {
+        Vector3 point = Camera.main.WorldToScreenPoint(Play.Find<BlockPickArea>().transform.position);
+        return FormattableString.Invariant($"down {point.x} {point.y}");
+    }
+
+    static int Count(string text, char c)
+    {
+        return text.Count(x => x == c);
+    }
+
+    [Fact]
+    public void ARoundStartsWithAConfigBlockAndPreviewsTheNext()
+    {
+        using (Play play = new Play())
+        {
+            play.Do("press OnPlayButtonPressed", "wait 1");
+            Block next = preview;
+
+            Assert.Contains("\"" + current.pattern + "\"", File.ReadAllText(Scenes.DataPath("blocks.json")));
+            Assert.Same(next, Play.Find<BlockQueue>().Peek(0));
+            Assert.Equal("Open", Play.Find<TouchCircle>().GetComponent<Animator>().currentStateName);
+
+            play.Do("drop 2 2");
+            Assert.Same(next, current);
+        }
+    }
+
+    [Fact]
+    public void DraggingHighlightsAndDroppingPlacesOrSendsTheBlockBack()
+    {
+        using (Play play = new Play())
+        {
+            play.Do("press OnPlayButtonPressed", "wait 1");
+            Block block = current;
+            int tiles = block.tileCount;
+            play.Do(PickAreaTouch(), "wait 0.6", TouchAt("move", block, 2, 2));
+            Assert.Equal(tiles, Count(Rows(), '+'));
+            for (int i = 0; i < tiles; i++)
+                Assert.Equal('+', GameHost.BoardRows(board)[2 + block.GetTileRow(i)][2 + block.GetTileColumn(i)]);
+
+            var lines = play.Lines(TouchAt("up", block, 2, 2), "wait 0.1");
+            Assert.Equal(tiles, Count(Rows(), '#'));
+            Assert.Equal(0, Count(Rows(), '+'));
+            Assert.Equal(tiles, scores.score);
+            Assert.Equal(tiles.ToString(), Play.Find<UIHud>().scoreLabel.text);
+            Assert.Contains(Play.Find<FloatingScoreContainer>().floatingScores, f => f.label.enabled && f.label.text == "+" + tiles);
+            Assert.Contains("[sound] dropSuccess volume 0.70", lines);
+            Assert.NotSame(block, current);
+
+            // On an occupied cell, then off the board: back to the pick area.
+            Block second = current;
+            string before = Rows();
+            int column = 2 + block.GetTileColumn(0) - second.GetTileColumn(0);
+            int row = 2 + block.GetTileRow(0) - second.GetTileRow(0);
+            foreach (string drop in new[] { "drop " + column + " " + row, "drop -4 2" })
+            {
+                lines = play.Lines(drop, "wait 0.5");
+                Assert.Contains("[sound] dropFail volume 0.70", lines);
+                Assert.Same(second, current);
+                Assert.Equal(Play.Find<BlockPickArea>().transform.position, second.position);
+                Assert.Equal(before, Rows());
+                Assert.Equal(tiles, scores.score);
+            }
+        }
+    }
+
+    [Fact]
+    public void ARowAndAColumnClearTogetherAndFeedTheBoostMeter()
+    {
+        using (Play play = new Play())
+        {
+            play.Do("press OnPlayButtonPressed", "wait 1");
+            int tiles = current.tileCount;
+            SetRows(RowAndColumnFor(current));
+
+            var lines = play.Lines("drop 0 0");
+            Assert.Equal(0, Count(Rows(), '#'));
+            Assert.Contains("[sound] clearLine volume 0.90", lines);
+            Assert.Equal(tiles + 40, scores.score);
+            Assert.Equal(2, scores.multiplier);
+            Assert.Equal(1, scores.doubles);
+            Assert.Equal(2f, Play.Find<BoostManager>().boostValue);
+            GameObjectPool pool = Play.Find<WaveManager>().GetComponent<GameObjectPool>();
+            Assert.Equal(2, pool.GetPoolObjects("Wave").Count(p => !p.isAvailableForReuse));
+            Assert.Equal(2, pool.GetPoolObjects("Flash").Count(p => !p.isAvailableForReuse));
+
+            play.Do("wait 2.7");
+            Assert.Equal(2f, Play.Find<BoostManager>().boostValue);
+            Assert.Equal(0, pool.GetPoolObjects("Wave").Count(p => !p.isAvailableForReuse));
+            Assert.Equal(0, pool.GetPoolObjects("Flash").Count(p => !p.isAvailableForReuse));
+            play.Do("wait 0.5");
+            Assert.InRange(Play.Find<BoostManager>().boostValue, 1.9f, 1.9999f);
+
+            // Three more double clears fill the meter: the multiplier is boosted to 7.
+            for (int i = 0; i < 3; i++)
+            {
+                SetRows(RowAndColumnFor(current));
+                lines = play.Lines("drop 0 0");
+            }
+            Assert.Contains("[sound] boost volume 1.00", lines);
+            Assert.Equal(7, scores.multiplier);
+            Assert.Equal(0f, Play.Find<BoostManager>().boostValue);
+        }
+    }
+
+    [Fact]
+    public void ANextBlockWithNoRoomEndsTheRound()
+    {
+        using (Play play = new Play())
+        {
+            // Holes where (x + 2y) % 5 == 0 never touch; (1,0) pairs with (0,0) for the "11" block.
+            string[] rows = Enumerable.Range(0, 8).Select(y => new string(Enumerable.Range(0, 8).Select(x => (x + 2 * y) % 5 == 0 || (x == 1 && y == 0) ? '0' : '1').ToArray())).ToArray();
+            GameSettings settings = Play.settings;
+            settings.session.score = 5;
+            settings.session.board = string.Join("|", rows);
+            settings.session.currentBlock = new Pair<int, int>(0, 1);
+            settings.session.enqueuedBlock = new Pair<int, int>(1, 0);
+            Play.Find<SavegameManager>().Save();
+            play.Start();
+            Assert.Equal("11", current.pattern);
+
+            var lines = play.Lines("drop 0 0", "wait 0.5");
+            Assert.Contains("[sound] gameOver volume 1.00", lines);
+            Assert.False(Play.Find<BlockPicker>().enabled);
+            Assert.DoesNotContain("[sound] pickup volume 0.60", play.Lines(PickAreaTouch(), "wait 0.5"));
+        }
+    }
+
+    [Fact]
+    public void TheSessionIsSavedOnFocusLossOrMenuAndRestoredAtTheNextStart()
+    {
+        using (Play play = new Play())
+        {
+            play.Do("press OnPlayButtonPressed", "wait 1");
+            SetRows(RowAndColumnFor(current));
+            play.Do("drop 0 0", "drop 3 3", "wait 0.5", "focus off");
+            string rows = Rows();
+            int score = scores.score;
+            Pair<int, int> block = new Pair<int, int>(current.groupIndex, current.variationIndex);
+            Pair<int, int> next = new Pair<int, int>(preview.groupIndex, preview.variationIndex);
+            float boost = Play.Find<BoostManager>().boostValue;
+
+            GameSession saved = play.saved.session;
+            Assert.Equal(new object[] { score, 2, 1, rows.Replace('#', '1').Replace('.', '0') }, new object[] { saved.score, saved.blocks, saved.doubles, saved.board });
+            Assert.Equal(boost, saved.boostValue);
+
+            play.Start();
+            Assert.Equal("Game", Engine.loadedSceneName);
+            Assert.Equal(rows, Rows());
+            Assert.Equal(new object[] { score, 2, 2, 1 }, new object[] { scores.score, scores.multiplier, scores.blocks, scores.doubles });
+            Assert.Equal(score.ToString(), Play.Find<UIHud>().scoreLabel.text);
+            Assert.Equal(boost, Play.Find<BoostManager>().boostValue);
+            Assert.Equal(new[] { block.first, block.second, next.first, next.second }, new[] { current.groupIndex, current.variationIndex, preview.groupIndex, preview.variationIndex });
+
+            play.Do("drop 5 5", "back", "wait 1");
+            Assert.Equal("Menu", Engine.loadedSceneName);
+            Assert.Equal(3, play.saved.session.blocks);
+        }
+    }
+
+    [Fact]
+    public void ASavedBoardThatDoesNotFitIsWipedAndTheRoundStartsFresh()
+    {
+        using (Play play = new Play())
+        {
+            Play.settings.session.score = 9;
+            Play.settings.session.board = "111";
+            Play.Find<SavegameManager>().Save();
+            play.Start();
+
+            Assert.Equal("Game", Engine.loadedSceneName);
+            Assert.Equal(0, Count(Rows(), '#'));
+            Assert.Equal(0, scores.score);
+            Assert.Equal(0, play.saved.session.score);
+            Assert.Equal(string.Empty, play.saved.session.board);
+        }
+    }
+
+    [Fact]
+    public void PreviewAndTailFollowTheHandedness()
+    {
+        using (Play play = new Play())
+        {
+            play.Do("press OnPlayButtonPressed", "wait 1");
+            Assert.True(preview.position.x > 0f);
+            Assert.Equal("IdleLeft", current.tail.GetComponent<Animator>().currentStateName);
+
+            play.Do("press OptionsButton", "press HandednessButton", "wait 0.5");
+            Assert.Equal(Handedness.Left, play.saved.handedness);
+            Assert.True(preview.position.x < 0f);
+
+            play.Do("back", "drop 2 2");
+            Assert.Equal("IdleRight", current.tail.GetComponent<Animator>().currentStateName);
+        }
+    }
+
+    [Fact]
+    public void LineScoresFollowTheDefaultsTimesTheMultiplier()
+    {
+        using (Play play = new Play())
+        {
+            play.Do("press OnPlayButtonPressed", "wait 1");
+            int[] gained = new int[4];
+            for (int lines = 1; lines <= 4; lines++)
+            {
+                int before = scores.score;
+                game.GameContext.messageDispatcher.AddMessage<DropBlockSuccessMessage>().numClearedLines = lines;
+                Engine.Step();
+                gained[lines - 1] = scores.score - before;
+            }
+            // Multipliers before each drop: 1, 1, 2, 3.
+            Assert.Equal(new[] { 12, 40, 120 * 2, 300 * 3 }, gained);
+        }
+    }
+
+    [Fact]
+    public void BoardStatesAndSpaceTests()
+    {
+        using (Play play = new Play())
+        {
+            play.Do("press OnPlayButtonPressed", "wait 1");
+            string[] nearlyFull = Enumerable.Repeat("########", 8).ToArray();
+            nearlyFull[4] = "###.####";
+            SetRows(nearlyFull);
+            string before = Rows();
+
+            foreach (string malformed in new[] { "10|01", "11111112|" + string.Join("|", Enumerable.Repeat("11111111", 7)), string.Join("|", Enumerable.Repeat("1111111", 8)) })
+                Assert.False(board.SetBoardState(malformed, Skin.Bright, 1));
+            Assert.Equal(before, Rows());
+
+            BlockManager blocks = Play.Find<BlockManager>();
+            Assert.True(board.TestSpaceForBlock(blocks.GetBlock(0, 0)));
+            Assert.False(board.TestSpaceForBlock(blocks.GetBlock(0, 1)));
+        }
+    }
+
+    [Fact]
+    public void BucketTwisterSpillsThePickedBucketAndFillsTheOthers()
+    {
+        using (Play play = new Play())
+        {
+            // A bucket spilled to -1 weighs nothing until another pick fills it back to 0.
+            BucketTwister twister = new GameObject("twister").AddComponent<BucketTwister>();
+            twister.AddBucket(-1, 0, "a");
+            twister.AddBucket(-1, 0, "b");
+            object first = twister.randomBucket;
+            for (int i = 1; i < 8; i++)
+                Assert.Equal(i % 2 == 0 ? first : (first.Equals("a") ? "b" : "a"), twister.randomBucket);
+        }
+    }
+}
