@@ -20,13 +20,13 @@ public class RoundTests
         return string.Join("|", GameHost.BoardRows(board));
     }
 
-    static void SetRows(params string[] rows)
+    public static void SetRows(params string[] rows)
     {
         Assert.True(board.SetBoardState(string.Join("|", rows).Replace('#', '1').Replace('.', '0'), Play.settings.skin, 1));
     }
 
     /// Row 0 and column 0 full but for the cells the block fills when its top-left is at 0,0.
-    static string[] RowAndColumnFor(Block block)
+    public static string[] RowAndColumnFor(Block block)
     {
         char[][] rows = Enumerable.Range(0, 8).Select(y => Enumerable.Range(0, 8).Select(x => x == 0 || y == 0 ? '#' : '.').ToArray()).ToArray();
         for (int i = 0; i < block.tileCount; i++)
@@ -146,20 +146,27 @@ public class RoundTests
         }
     }
 
+    /// A saved round whose "11" block fits only at 0,0, after which the next block ("111") has no room.
+    public static void StartWithRoomForOneDrop(Play play)
+    {
+        // Holes where (x + 2y) % 5 == 0 never touch; (1,0) pairs with (0,0) for the "11" block.
+        string[] rows = Enumerable.Range(0, 8).Select(y => new string(Enumerable.Range(0, 8).Select(x => (x + 2 * y) % 5 == 0 || (x == 1 && y == 0) ? '0' : '1').ToArray())).ToArray();
+        GameSettings settings = Play.settings;
+        settings.session.score = 5;
+        settings.session.blocks = 4;
+        settings.session.board = string.Join("|", rows);
+        settings.session.currentBlock = new Pair<int, int>(0, 1);
+        settings.session.enqueuedBlock = new Pair<int, int>(1, 0);
+        Play.Find<SavegameManager>().Save();
+        play.Start();
+    }
+
     [Fact]
     public void ANextBlockWithNoRoomEndsTheRound()
     {
         using (Play play = new Play())
         {
-            // Holes where (x + 2y) % 5 == 0 never touch; (1,0) pairs with (0,0) for the "11" block.
-            string[] rows = Enumerable.Range(0, 8).Select(y => new string(Enumerable.Range(0, 8).Select(x => (x + 2 * y) % 5 == 0 || (x == 1 && y == 0) ? '0' : '1').ToArray())).ToArray();
-            GameSettings settings = Play.settings;
-            settings.session.score = 5;
-            settings.session.board = string.Join("|", rows);
-            settings.session.currentBlock = new Pair<int, int>(0, 1);
-            settings.session.enqueuedBlock = new Pair<int, int>(1, 0);
-            Play.Find<SavegameManager>().Save();
-            play.Start();
+            StartWithRoomForOneDrop(play);
             Assert.Equal("11", current.pattern);
 
             var lines = play.Lines("drop 0 0", "wait 0.5");
