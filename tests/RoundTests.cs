@@ -147,12 +147,12 @@ public class RoundTests
     }
 
     /// A saved round whose "11" block fits only at 0,0, after which the next block ("111") has no room.
-    public static void StartWithRoomForOneDrop(Play play)
+    public static void StartWithRoomForOneDrop(Play play, int score = 5)
     {
         // Holes where (x + 2y) % 5 == 0 never touch; (1,0) pairs with (0,0) for the "11" block.
         string[] rows = Enumerable.Range(0, 8).Select(y => new string(Enumerable.Range(0, 8).Select(x => (x + 2 * y) % 5 == 0 || (x == 1 && y == 0) ? '0' : '1').ToArray())).ToArray();
         GameSettings settings = Play.settings;
-        settings.session.score = 5;
+        settings.session.score = score;
         settings.session.blocks = 4;
         settings.session.board = string.Join("|", rows);
         settings.session.currentBlock = new Pair<int, int>(0, 1);
