@@ -78,7 +78,12 @@ public class ShopTests
             play.Do("press CloseShopButton");
             Assert.False(shop.isActive || shop.root.activeSelf);
 
-            play.Do("press PlayButton", "wait 1", "press OptionsButton", "press ShopButton", "back");
+            // In the game the pick area stays above the banner (100 of 1280 pixels).
+            play.Do("press PlayButton", "wait 1");
+            BoxCollider2D area = Play.Find<BlockPickArea>().GetComponent<BoxCollider2D>();
+            Assert.Equal(GameContext.cameraController.bottom + 100f / 1280f * 10f, area.transform.position.y - area.size.y / 2, 3);
+
+            play.Do("press OptionsButton", "press ShopButton", "back");
             Assert.False(shop.isActive);
             Assert.Equal("Game", Engine.loadedSceneName);
         }
