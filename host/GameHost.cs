@@ -218,8 +218,13 @@ namespace Host
                 return;
             }
 
-            GUI.Click(name);
-            Engine.Step();
+            // A button of the immediate-mode GUI (a debug window) is clicked on its label.
+            if (GUI.drawn.Contains("button " + name))
+            {
+                GUI.Click(name);
+                Engine.Step();
+                return;
+            }
             Engine.Write("press: no active button '" + name + "'; buttons: " + string.Join(", ", ActiveButtons()));
         }
 

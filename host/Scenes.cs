@@ -101,6 +101,7 @@ namespace Host
 
         static void BuildMenu()
         {
+            Prune();
             Camera("Main Camera");
             Obj("EventSystem").AddComponent<EventSystem>();
             Obj("MenuState").AddComponent<MenuState>();
@@ -139,6 +140,7 @@ namespace Host
 
         static void BuildGame()
         {
+            Prune();
             GameObject cameraObject = Camera("Main Camera");
             cameraObject.AddComponent<CameraController>();
             Obj("EventSystem").AddComponent<EventSystem>();
@@ -256,6 +258,13 @@ namespace Host
             screens.Add(new KeyValuePair<string, GameObject>("Options", optionsPanel.root));
 
             Shop(canvas);
+        }
+
+        /// Forgets the buttons and screens of the scene just unloaded.
+        static void Prune()
+        {
+            buttons.RemoveAll(binding => binding.button == null);
+            screens.RemoveAll(screen => screen.Value == null);
         }
 
         // ------------------------------------------------------------------

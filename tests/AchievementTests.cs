@@ -43,7 +43,7 @@ public class AchievementTests
         using (Play play = new Play())
         {
             Play.settings.totalScore = 9000;
-            RoundTests.StartWithRoomForOneDrop(play, 1200);
+            play.StartWithRoomForOneDrop(1200);
             Assert.Contains("Welcome", Ids(play.log));
 
             var lines = play.Lines("drop 0 0", "wait 0.5");
@@ -59,7 +59,7 @@ public class AchievementTests
     {
         using (Play play = Round())
         {
-            RoundTests.SetRows(RoundTests.RowAndColumnFor(Play.Find<BlockPickArea>().currentBlock));
+            Play.SetRows(Play.RowAndColumnFor(Play.Find<BlockPickArea>().currentBlock));
             Assert.Contains("ClearDoubleMixed", Ids(play.Lines("drop 0 0")));
 
             var ids = Clears(play, 1, 0, 0, 3, 3, 3);

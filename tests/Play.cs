@@ -65,12 +65,33 @@ public sealed class Play : IDisposable
         }
     }
 
-    /// Plays to the game scene with the given board (rows top to bottom, '#' occupied).
-    public Play GameWithBoard(params string[] rows)
+    public static void SetRows(params string[] rows)
     {
-        Do("press OnPlayButtonPressed", "wait 1");
-        Find<Board>().SetBoardState(string.Join("|", rows).Replace('#', '1').Replace('.', '0'), settings.skin, 1);
-        return this;
+        Assert.True(Find<Board>().SetBoardState(string.Join("|", rows).Replace('#', '1').Replace('.', '0'), settings.skin, 1));
+    }
+
+    /// Row 0 and column 0 full but for the cells the block fills when its top-left is at 0,0.
+    public static string[] RowAndColumnFor(Block block)
+    {
+        char[][] rows = Enumerable.Range(0, 8).Select(y => Enumerable.Range(0, 8).Select(x => x == 0 || y == 0 ? '#' : '.').ToArray()).ToArray();
+        for (int i = 0; i < block.tileCount; i++)
+            rows[block.GetTileRow(i)][block.GetTileColumn(i)] = '.';
+        return rows.Select(r => new string(r)).ToArray();
+    }
+
+    /// A saved round whose "11" block fits only at 0,0, after which the next block ("111") has no room.
+    public void StartWithRoomForOneDrop(int score = 5)
+    {
+        // Holes where (x + 2y) % 5 == 0 never touch; (1,0) pairs with (0,0) for the "11" block.
+        string[] rows = Enumerable.Range(0, 8).Select(y => new string(Enumerable.Range(0, 8).Select(x => (x + 2 * y) % 5 == 0 || (x == 1 && y == 0) ? '0' : '1').ToArray())).ToArray();
+        game.GameSettings settings = Play.settings;
+        settings.session.score = score;
+        settings.session.blocks = 4;
+        settings.session.board = string.Join("|", rows);
+        settings.session.currentBlock = new game.Pair<int, int>(0, 1);
+        settings.session.enqueuedBlock = new game.Pair<int, int>(1, 0);
+        Find<SavegameManager>().Save();
+        Start();
     }
 
     public void Dispose()

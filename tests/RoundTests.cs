@@ -20,20 +20,6 @@ public class RoundTests
         return string.Join("|", GameHost.BoardRows(board));
     }
 
-    public static void SetRows(params string[] rows)
-    {
-        Assert.True(board.SetBoardState(string.Join("|", rows).Replace('#', '1').Replace('.', '0'), Play.settings.skin, 1));
-    }
-
-    /// Row 0 and column 0 full but for the cells the block fills when its top-left is at 0,0.
-    public static string[] RowAndColumnFor(Block block)
-    {
-        char[][] rows = Enumerable.Range(0, 8).Select(y => Enumerable.Range(0, 8).Select(x => x == 0 || y == 0 ? '#' : '.').ToArray()).ToArray();
-        for (int i = 0; i < block.tileCount; i++)
-            rows[block.GetTileRow(i)][block.GetTileColumn(i)] = '.';
-        return rows.Select(r => new string(r)).ToArray();
-    }
-
     static string TouchAt(string phase, Block block, int column, int row)
     {
         Vector2 point = GameHost.TouchPointFor(block, column, row);
@@ -114,7 +100,7 @@ public class RoundTests
         {
             play.Do("press OnPlayButtonPressed", "wait 1");
             int tiles = current.tileCount;
-            SetRows(RowAndColumnFor(current));
+            Play.SetRows(Play.RowAndColumnFor(current));
 
             var lines = play.Lines("drop 0 0");
             Assert.Equal(0, Count(Rows(), '#'));
@@ -137,7 +123,7 @@ public class RoundTests
             // Three more double clears fill the meter: the multiplier is boosted to 7.
             for (int i = 0; i < 3; i++)
             {
-                SetRows(RowAndColumnFor(current));
+                Play.SetRows(Play.RowAndColumnFor(current));
                 lines = play.Lines("drop 0 0");
             }
             Assert.Contains("[sound] boost volume 1.00", lines);
@@ -146,27 +132,12 @@ public class RoundTests
         }
     }
 
-    /// A saved round whose "11" block fits only at 0,0, after which the next block ("111") has no room.
-    public static void StartWithRoomForOneDrop(Play play, int score = 5)
-    {
-        // Holes where (x + 2y) % 5 == 0 never touch; (1,0) pairs with (0,0) for the "11" block.
-        string[] rows = Enumerable.Range(0, 8).Select(y => new string(Enumerable.Range(0, 8).Select(x => (x + 2 * y) % 5 == 0 || (x == 1 && y == 0) ? '0' : '1').ToArray())).ToArray();
-        GameSettings settings = Play.settings;
-        settings.session.score = score;
-        settings.session.blocks = 4;
-        settings.session.board = string.Join("|", rows);
-        settings.session.currentBlock = new Pair<int, int>(0, 1);
-        settings.session.enqueuedBlock = new Pair<int, int>(1, 0);
-        Play.Find<SavegameManager>().Save();
-        play.Start();
-    }
-
     [Fact]
     public void ANextBlockWithNoRoomEndsTheRound()
     {
         using (Play play = new Play())
         {
-            StartWithRoomForOneDrop(play);
+            play.StartWithRoomForOneDrop();
             Assert.Equal("11", current.pattern);
 
             var lines = play.Lines("drop 0 0", "wait 0.5");
@@ -182,7 +153,7 @@ public class RoundTests
         using (Play play = new Play())
         {
             play.Do("press OnPlayButtonPressed", "wait 1");
-            SetRows(RowAndColumnFor(current));
+            Play.SetRows(Play.RowAndColumnFor(current));
             play.Do("drop 0 0", "drop 3 3", "wait 0.5", "focus off");
             string rows = Rows();
             int score = scores.score;
@@ -271,7 +242,7 @@ public class RoundTests
             play.Do("press OnPlayButtonPressed", "wait 1");
             string[] nearlyFull = Enumerable.Repeat("########", 8).ToArray();
             nearlyFull[4] = "###.####";
-            SetRows(nearlyFull);
+            Play.SetRows(nearlyFull);
             string before = Rows();
 
             foreach (string malformed in new[] { "10|01", "11111112|" + string.Join("|", Enumerable.Repeat("11111111", 7)), string.Join("|", Enumerable.Repeat("1111111", 8)) })

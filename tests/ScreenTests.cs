@@ -22,7 +22,7 @@ public class ScreenTests
         {
             Play.settings.highScore = 3;
             Play.settings.totalScore = 100;
-            RoundTests.StartWithRoomForOneDrop(play);
+            play.StartWithRoomForOneDrop();
 
             play.Do("drop 0 0", "wait 0.5");
             Assert.True(IsOpen("GameOver"));
@@ -61,7 +61,7 @@ public class ScreenTests
             int announced = 0;
             for (int i = 0; i < 2; i++)
             {
-                RoundTests.SetRows(RoundTests.RowAndColumnFor(Play.Find<BlockPickArea>().currentBlock));
+                Play.SetRows(Play.RowAndColumnFor(Play.Find<BlockPickArea>().currentBlock));
                 announced += play.Lines("drop 0 0").Count(l => l == "[sound] highScore volume 0.90");
             }
             Assert.Equal(1, announced);

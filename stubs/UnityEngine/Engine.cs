@@ -292,7 +292,7 @@ namespace UnityEngine
                 Deactivate(go);
         }
 
-        internal static void Reparented(GameObject go, bool wasLive, bool wasActive)
+        internal static void Reparented(GameObject go, bool wasActive)
         {
             if (s_building > 0)
                 return;
@@ -597,17 +597,10 @@ namespace UnityEngine
             }
 
             if (s_makingPrefabs)
-                MarkPrefab(copy);
+                copy.m_prefab = true;
             else
-            {
                 Register(copy, map);
-            }
             return map[original];
-        }
-
-        static void MarkPrefab(GameObject copy)
-        {
-            copy.m_prefab = true;
         }
 
         static void Register(GameObject root, Dictionary<Object, Object> map)

@@ -399,7 +399,6 @@ namespace UnityEngine
             Quaternion worldRotation = rotation;
             Vector3 worldScale = lossyScale;
             bool wasActive = m_gameObject.activeInHierarchy;
-            bool wasLive = m_gameObject.isLive;
 
             if (m_parent != null)
                 m_parent.m_children.Remove(this);
@@ -415,7 +414,7 @@ namespace UnityEngine
                 m_localScale = new Vector3(Divide(worldScale.x, parentScale.x), Divide(worldScale.y, parentScale.y), Divide(worldScale.z, parentScale.z));
             }
 
-            Engine.Reparented(m_gameObject, wasLive, wasActive);
+            Engine.Reparented(m_gameObject, wasActive);
         }
 
         public IEnumerator GetEnumerator()
