@@ -98,11 +98,6 @@ namespace Prime31
         private static List<GoogleSkuInfo> s_catalogue = new List<GoogleSkuInfo>();
         private static HashSet<string> s_granted = new HashSet<string>();
 
-        /// <summary>
-        /// Answers still pending from before an Engine.Reset are dropped.
-        /// </summary>
-        private static int s_generation;
-
         static GoogleIAB()
         {
             Engine.onReset += Reset;
@@ -131,7 +126,7 @@ namespace Prime31
         public static void init(string publicKey)
         {
             Debug.Log("[billing] init");
-            Answer(delegate
+            Engine.Defer(delegate
             {
                 Debug.Log("[billing] billing supported");
                 GoogleIABManager.RaiseBillingSupported();
@@ -147,7 +142,7 @@ namespace Prime31
         {
             string[] asked = skus != null ? (string[])skus.Clone() : new string[0];
             Debug.Log("[billing] query inventory " + string.Join(", ", asked));
-            Answer(delegate
+            Engine.Defer(delegate
             {
                 List<GoogleSkuInfo> found = new List<GoogleSkuInfo>();
                 List<GooglePurchase> owned = new List<GooglePurchase>();
@@ -189,7 +184,7 @@ namespace Prime31
         public static void purchaseProduct(string sku, string developerPayload = "")
         {
             Debug.Log("[billing] purchase " + sku);
-            Answer(delegate
+            Engine.Defer(delegate
             {
                 if (sku != null && s_granted.Contains(sku))
                 {
@@ -217,26 +212,10 @@ namespace Prime31
             return null;
         }
 
-        /// <summary>
-        /// Runs the answer on a later frame, as the store does, never inside the request.
-        /// </summary>
-        private static void Answer(Action answer)
-        {
-            int generation = s_generation;
-            Engine.Defer(delegate
-            {
-                if (generation == s_generation)
-                {
-                    answer();
-                }
-            });
-        }
-
         private static void Reset()
         {
             s_catalogue.Clear();
             s_granted.Clear();
-            ++s_generation;
         }
     }
 }

@@ -106,16 +106,6 @@ namespace Prime31
         private const string NotSignedIn = "not signed in";
 
         /// <summary>
-        /// Answers still pending from before an Engine.Reset are dropped.
-        /// </summary>
-        private static int s_generation;
-
-        static PlayGameServices()
-        {
-            Engine.onReset += Reset;
-        }
-
-        /// <summary>
         /// Always false: the licence check refuses every sign-in.
         /// </summary>
         public static bool isSignedIn()
@@ -126,19 +116,19 @@ namespace Prime31
         public static void authenticate()
         {
             Debug.Log("[play games] authenticate");
-            Answer(RefuseLicence);
+            Engine.Defer(RefuseLicence);
         }
 
         public static void attemptSilentAuthentication()
         {
             Debug.Log("[play games] silent authentication");
-            Answer(RefuseLicence);
+            Engine.Defer(RefuseLicence);
         }
 
         public static void signOut()
         {
             Debug.Log("[play games] sign out");
-            Answer(delegate
+            Engine.Defer(delegate
             {
                 Debug.Log("[play games] signed out");
                 GPGManager.RaiseUserSignedOut();
@@ -158,7 +148,7 @@ namespace Prime31
         public static void submitScore(string leaderboardId, long score, string scoreTag)
         {
             Debug.Log("[play games] submit score " + leaderboardId + " " + score);
-            Answer(delegate
+            Engine.Defer(delegate
             {
                 Debug.Log("[play games] submit score " + leaderboardId + " failed: " + NotSignedIn);
                 GPGManager.RaiseSubmitScoreFailed(leaderboardId, NotSignedIn);
@@ -168,7 +158,7 @@ namespace Prime31
         public static void loadScoresForLeaderboard(string leaderboardId, GPGLeaderboardTimeScope timeScope, bool isSocial, bool personalCenteredOnly)
         {
             Debug.Log("[play games] load scores " + leaderboardId + " " + timeScope);
-            Answer(delegate
+            Engine.Defer(delegate
             {
                 Debug.Log("[play games] load scores " + leaderboardId + " failed: " + NotSignedIn);
                 GPGManager.RaiseLoadScoresFailed(leaderboardId, NotSignedIn);
@@ -186,7 +176,7 @@ namespace Prime31
         public static void unlockAchievement(string achievementId, bool showsCompletionNotification)
         {
             Debug.Log("[play games] unlock achievement " + achievementId);
-            Answer(delegate
+            Engine.Defer(delegate
             {
                 Debug.Log("[play games] unlock achievement " + achievementId + " failed: " + NotSignedIn);
                 GPGManager.RaiseUnlockAchievementFailed(achievementId, NotSignedIn);
@@ -196,7 +186,7 @@ namespace Prime31
         public static void incrementAchievement(string achievementId, int numSteps)
         {
             Debug.Log("[play games] increment achievement " + achievementId + " by " + numSteps);
-            Answer(delegate
+            Engine.Defer(delegate
             {
                 Debug.Log("[play games] increment achievement " + achievementId + " failed: " + NotSignedIn);
                 GPGManager.RaiseIncrementAchievementFailed(achievementId, NotSignedIn);
@@ -206,7 +196,7 @@ namespace Prime31
         public static void revealAchievement(string achievementId)
         {
             Debug.Log("[play games] reveal achievement " + achievementId);
-            Answer(delegate
+            Engine.Defer(delegate
             {
                 Debug.Log("[play games] reveal achievement " + achievementId + " failed: " + NotSignedIn);
                 GPGManager.RaiseRevealAchievementFailed(achievementId, NotSignedIn);
@@ -217,26 +207,6 @@ namespace Prime31
         {
             Debug.Log("[play games] licence check failed");
             GPGManager.RaiseLicenseCheckFailed();
-        }
-
-        /// <summary>
-        /// Runs the answer on a later frame, as the service does, never inside the request.
-        /// </summary>
-        private static void Answer(Action answer)
-        {
-            int generation = s_generation;
-            Engine.Defer(delegate
-            {
-                if (generation == s_generation)
-                {
-                    answer();
-                }
-            });
-        }
-
-        private static void Reset()
-        {
-            ++s_generation;
         }
     }
 }
