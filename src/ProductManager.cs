@@ -62,7 +62,7 @@ public class ProductManager : MonoBehaviour
         return ProductType.None;
     }
 
-    public string GetProductId(ProductType productType)
+    private string GetProductId(ProductType productType)
     {
         switch (productType)
         {

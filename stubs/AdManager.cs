@@ -13,22 +13,6 @@ public class AdManager : MonoBehaviour
     private bool m_bannerVisible;
     private bool m_interstitialLoaded;
 
-    public bool isBannerVisible
-    {
-        get
-        {
-            return m_bannerVisible;
-        }
-    }
-
-    public bool isInterstitialLoaded
-    {
-        get
-        {
-            return m_interstitialLoaded;
-        }
-    }
-
     public void ShowBanner()
     {
         Debug.Log(m_bannerVisible ? "[ads] show banner (already shown)" : "[ads] show banner");

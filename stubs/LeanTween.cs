@@ -1,5 +1,5 @@
 // Stand-in for the LeanTween tweening plug-in: moves (world position) and scales (localScale) objects
-// over simulated time with the named easing, cancel by object, delay and an on-complete callback.
+// over simulated time with the named easing, cancel by object and an on-complete callback.
 // Tweens are advanced once a frame from Engine.onLateUpdate.
 using System;
 using System.Collections.Generic;
@@ -36,7 +36,6 @@ public class LTDescr
     internal Vector3 from;
     internal Vector3 to;
     internal float time;
-    internal float delay;
     internal float elapsed;
     internal bool started;
     internal bool removed;
@@ -63,12 +62,6 @@ public class LTDescr
         return this;
     }
 
-    public LTDescr setDelay(float delay)
-    {
-        this.delay = delay;
-        return this;
-    }
-
     /// <summary>
     /// Advances the tween by dt. Returns true when it has landed on its target.
     /// </summary>
@@ -76,17 +69,6 @@ public class LTDescr
     {
         if (!started)
         {
-            if (delay > 0f)
-            {
-                delay -= dt;
-                if (delay > 0f)
-                {
-                    return false;
-                }
-                // What is left of this frame after the delay runs the tween.
-                dt = -delay;
-                delay = 0f;
-            }
             started = true;
             from = GetValue();
         }

@@ -26,7 +26,6 @@ namespace Prime31
     public class GPGPlayerInfo
     {
         public string playerId { get; set; }
-        public string name { get; set; }
     }
 
     public static class GPGManager
@@ -166,7 +165,7 @@ namespace Prime31
         }
 
         /// <summary>
-        /// Nobody is signed in: an info with no id and no name.
+        /// Nobody is signed in: an info with no id.
         /// </summary>
         public static GPGPlayerInfo getLocalPlayerInfo()
         {

@@ -12,7 +12,6 @@ namespace UnityEngine
     {
         public bool orthographic = true;
         public float orthographicSize = 5f;
-        public Color backgroundColor = Color.black;
 
         public float aspect
         {
@@ -66,7 +65,6 @@ namespace UnityEngine
     public class Renderer : Behaviour
     {
         public string sortingLayerName = "Default";
-        public int sortingOrder;
     }
 
     public class SpriteRenderer : Renderer
@@ -100,10 +98,6 @@ namespace UnityEngine
     {
         Color[] m_pixels;
 
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, false)
-        {
-        }
-
         public Texture2D(int width, int height, TextureFormat format, bool mipChain)
         {
             this.width = width;
@@ -115,11 +109,6 @@ namespace UnityEngine
         public void SetPixel(int x, int y, Color color)
         {
             m_pixels[Index(x, y)] = color;
-        }
-
-        public Color GetPixel(int x, int y)
-        {
-            return m_pixels[Index(x, y)];
         }
 
         int Index(int x, int y)
@@ -178,12 +167,6 @@ namespace UnityEngine
     {
         int m_Mask;
 
-        public int value
-        {
-            get { return m_Mask; }
-            set { m_Mask = value; }
-        }
-
         public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
 
         public static implicit operator LayerMask(int mask)
@@ -206,7 +189,7 @@ namespace UnityEngine
 
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 size = Vector2.one;
+        public Vector2 size = new Vector2(1f, 1f);
 
         /// The box is the position plus offset, size times scale.
         internal override bool OverlapPoint(Vector2 point)
@@ -289,16 +272,6 @@ namespace UnityEngine
         public string currentStateName
         {
             get { return m_current == null ? null : m_current.name; }
-        }
-
-        public bool isPlaying
-        {
-            get { return m_current != null && m_time < m_current.length; }
-        }
-
-        public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
-        {
-            Play(StringToHash(stateName), layer, normalizedTime);
         }
 
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0f)

@@ -137,11 +137,6 @@ namespace UnityEngine
             s_pendingScene = name;
         }
 
-        internal static string SceneName(int index)
-        {
-            return index >= 0 && index < s_sceneNames.Count ? s_sceneNames[index] : null;
-        }
-
         public static void Defer(Action action)
         {
             s_deferred.Add(action);

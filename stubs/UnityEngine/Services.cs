@@ -61,18 +61,11 @@ namespace UnityEngine
         public static int targetFrameRate = -1;
 
         public static string persistentDataPath { get { return Engine.persistentDataPath; } }
-        public static int loadedLevel { get { return Engine.loadedSceneIndex; } }
-        public static string loadedLevelName { get { return Engine.loadedSceneName; } }
 
         /// Takes effect at the end of the current frame.
         public static void LoadLevel(string name)
         {
             Engine.RequestLoad(name);
-        }
-
-        public static void LoadLevel(int index)
-        {
-            Engine.RequestLoad(Engine.SceneName(index));
         }
 
         public static void OpenURL(string url)
@@ -91,7 +84,6 @@ namespace UnityEngine
     {
         public static int width = 720;
         public static int height = 1280;
-        public static float dpi = 320f;
     }
 
     public static class QualitySettings
@@ -113,7 +105,6 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
     }
 
