@@ -14,7 +14,6 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float realtimeSinceStartup { get { return time; } }
         public static int frameCount { get; private set; }
-        public static float timeScale = 1f;
 
         internal static void Advance(float step)
         {
@@ -28,7 +27,6 @@ namespace UnityEngine
             frameCount = 0;
             time = 0f;
             deltaTime = 0f;
-            timeScale = 1f;
         }
     }
 
