@@ -106,6 +106,7 @@ namespace Host
                         break;
                     case "quit":
                         quit = true;
+                        Engine.Quit();
                         break;
                     default:
                         Engine.Write(Help);
@@ -204,7 +205,7 @@ namespace Host
         {
             foreach (ButtonBinding binding in Scenes.buttons)
             {
-                if (binding.button == null || !binding.button.activeInHierarchy)
+                if (!CanPress(binding))
                     continue;
                 if (binding.method != name && binding.button.name != name)
                     continue;
@@ -233,10 +234,38 @@ namespace Host
             List<string> names = new List<string>();
             foreach (ButtonBinding binding in Scenes.buttons)
             {
-                if (binding.button != null && binding.button.activeInHierarchy)
+                if (CanPress(binding))
                     names.Add(binding.button.name);
             }
             return names;
+        }
+
+        /// A shown button that no open covering screen lies over.
+        static bool CanPress(ButtonBinding binding)
+        {
+            if (binding.button == null || !binding.button.activeInHierarchy)
+                return false;
+            GameObject cover = TopCover();
+            for (Transform t = binding.button.transform; cover != null; t = t.parent)
+            {
+                if (t == null)
+                    return false;
+                if (t == cover.transform)
+                    return true;
+            }
+            return true;
+        }
+
+        /// The root of the top-most open covering screen, or null.
+        static GameObject TopCover()
+        {
+            for (int i = Scenes.screens.Count - 1; i >= 0; i--)
+            {
+                KeyValuePair<string, GameObject> screen = Scenes.screens[i];
+                if (screen.Value != null && screen.Value.activeInHierarchy && Array.IndexOf(Scenes.coveringScreens, screen.Key) >= 0)
+                    return screen.Value;
+            }
+            return null;
         }
 
         // ------------------------------------------------------------------

@@ -2,6 +2,7 @@
 // one command a line on standard input (typed or piped).
 using System;
 using System.IO;
+using UnityEngine;
 
 namespace Host
 {
@@ -31,6 +32,8 @@ namespace Host
                 Console.WriteLine("> " + line);
                 host.Execute(line);
             }
+            // The end of input quits too (after a quit, nothing is left to destroy).
+            Engine.Quit();
             return 0;
         }
     }

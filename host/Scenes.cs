@@ -33,6 +33,10 @@ namespace Host
         /// Screens whose root the host lists when it shows what is open.
         public static List<KeyValuePair<string, GameObject>> screens = new List<KeyValuePair<string, GameObject>>();
 
+        /// Screens that cover what lies beneath them: while one is open, only its own buttons can be
+        /// tapped. A screen added later lies on top.
+        public static readonly string[] coveringScreens = { "Credits", "Shop", "Copyright", "GameOver", "Result" };
+
         static Prefabs s_prefabs;
 
         public static void Register()
@@ -212,8 +216,7 @@ namespace Host
 
             Transform canvas = Ui("Canvas", null, 360, 640).transform;
             Background(canvas);
-            Hud(canvas);
-            BoostBar(canvas);
+            Hud(canvas).boostBar = BoostBar(canvas);
             FloatingScores(canvas);
 
             GameObject copyright = Ui("CopyrightScreen", canvas, 360, 640);
@@ -338,7 +341,7 @@ namespace Host
             theme.darkSkin = new Sprite("background_dark");
         }
 
-        static void Hud(Transform canvas)
+        static UIHud Hud(Transform canvas)
         {
             GameObject hudObject = Ui("Hud", canvas, 360, 1200);
             UIHud hud = hudObject.AddComponent<UIHud>();
@@ -353,9 +356,10 @@ namespace Host
             // The copyright area reaches from the top of the screen down to this marker (a screen
             // point).
             Ui("BarMarker", hudObject.transform, 360, 1100).tag = game.Constants.barMarker;
+            return hud;
         }
 
-        static void BoostBar(Transform canvas)
+        static UIBoostBar BoostBar(Transform canvas)
         {
             GameObject barObject = Ui("BoostBar", canvas, 360, 1050);
             ((RectTransform)barObject.transform).sizeDelta = new Vector2(560f, 20f);
@@ -384,6 +388,7 @@ namespace Host
             icon.skin = game.Skin.Bright;
             icon.handedness = game.Handedness.Right;
             icon.boostBar = bar;
+            return bar;
         }
 
         static void FloatingScores(Transform canvas)

@@ -147,13 +147,19 @@ public class BlockPreview : MonoBehaviour
             m_block.SetSortingLayer(sortingLayerName);
             m_block.showOutline = false;
             m_block.gameObject.SetActive(true);
-            ColorManager cm = game.GameContext.colorManager;
-            int multiplier = game.GameContext.scoreManager.multiplier;
-            Color color = cm.GetBlockPreviewColor(skin, multiplier);
-            Color outlineColor = cm.GetBlockOutlineColor(skin, multiplier);
-            m_block.SetColor(color, outlineColor, false);
+            SetPreviewColor(skin, game.GameContext.scoreManager.multiplier);
             game.GameHelper.TweenNextPreviewBlock(m_block.gameObject, m_transform.position);
         }
+    }
+
+
+
+    void SetPreviewColor(game.Skin skin, int multiplier)
+    {
+        ColorManager cm = game.GameContext.colorManager;
+        Color color = cm.GetBlockPreviewColor(skin, multiplier);
+        Color outlineColor = cm.GetBlockOutlineColor(skin, multiplier);
+        m_block.SetColor(color, outlineColor, false);
     }
 
 
@@ -191,7 +197,7 @@ public class BlockPreview : MonoBehaviour
         if (m_block != null)
         {
             game.Skin skin = provider.GetMessage<game.SkinChangedMessage>().skin;
-            game.GameHelper.SetBlockColor(m_block, skin, game.GameContext.scoreManager.multiplier);
+            SetPreviewColor(skin, game.GameContext.scoreManager.multiplier);
         }
 
         return true;
@@ -204,7 +210,7 @@ public class BlockPreview : MonoBehaviour
         if (m_block != null)
         {
             int multiplier = provider.GetMessage<game.MultiplierUpdatedMessage>().newMultiplier;
-            game.GameHelper.SetBlockColor(m_block, game.GameContext.gameSettings.skin, multiplier);
+            SetPreviewColor(game.GameContext.gameSettings.skin, multiplier);
         }
 
         return true;

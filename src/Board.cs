@@ -27,6 +27,7 @@ public class Board : MonoBehaviour
     private WaveManager m_waveManager;
     private Theme m_theme;
     private game.Skin m_skin;
+    private int m_multiplier = 1;
 
     public Vector2 boardSize
     {
@@ -84,6 +85,7 @@ public class Board : MonoBehaviour
             }
         }
 
+        m_multiplier = multiplier;
         Color color = game.GameContext.colorManager.GetBlockColor(skin, multiplier);
         for (int y = 0; y < rows; ++y)
         {
@@ -411,14 +413,15 @@ public class Board : MonoBehaviour
         {
             tile.SetEmptySprite(m_theme.emptyBoardTile);
         }
-        SetOccupiedColor(GetBlockColor(game.GameContext.scoreManager.multiplier));
+        SetOccupiedColor(GetBlockColor(m_multiplier));
 
         return true;
     }
 
     bool HandleMultiplierUpdatedMessage(game.IMessageProvider provider)
     {
-        Color color = GetBlockColor(provider.GetMessage<game.MultiplierUpdatedMessage>().newMultiplier);
+        m_multiplier = provider.GetMessage<game.MultiplierUpdatedMessage>().newMultiplier;
+        Color color = GetBlockColor(m_multiplier);
         SetOccupiedColor(color);
         if (m_waveManager != null)
         {

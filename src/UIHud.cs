@@ -16,6 +16,7 @@ public class UIHud : MonoBehaviour
 	public Text multiplierCaption;
 	public Text multiplierLabel;
 	public Image multiplierIcon;
+	public UIBoostBar boostBar;
 
 	#endregion
 	#region Private Fields
@@ -126,12 +127,15 @@ public class UIHud : MonoBehaviour
 
 	bool HandleSkinChangedMessage(IMessageProvider provider)
 	{
-		Theme theme = provider.GetMessage<SkinChangedMessage>().theme;
+		SkinChangedMessage message = provider.GetMessage<SkinChangedMessage>();
+		Theme theme = message.theme;
 
 		scoreLabel.color = theme.scoreFontColor;
 		highScoreLabel.color = theme.highScoreFontColor;
 		multiplierCaption.color = theme.multiplierFontColor;
 		SetMultiplier(GameContext.scoreManager.multiplier);
+		// The bar's own colour tween goes to the block colour at multiplier 7.
+		boostBar.UpdateSkinColor(GameContext.colorManager.GetBlockColor(message.skin, 7));
 
 		return true;
 	}

@@ -5,7 +5,8 @@ using game;
 
 /// <summary>
 /// The shop: shown between OpenShopMessage and CloseShopMessage, with each product's store price;
-/// its buy and restore buttons send PurchaseRequestMessage and RestorePurchasesMessage.
+/// its buy and restore buttons send PurchaseRequestMessage and RestorePurchasesMessage; the back key
+/// closes it.
 /// </summary>
 public class UIShopScreen : MonoBehaviour
 {
@@ -65,6 +66,7 @@ public class UIShopScreen : MonoBehaviour
             messageCenter.Register<CloseShopMessage>(this, HandleCloseShopMessage);
             messageCenter.Register<RequestProductsSucceededMessage>(this, HandleProductsChangedMessage);
             messageCenter.Register<OwnedProductsUpdatedMessage>(this, HandleProductsChangedMessage);
+            messageCenter.Register<EscapeMessage>(this, HandleEscapeMessage);
         }
     }
 
@@ -77,6 +79,7 @@ public class UIShopScreen : MonoBehaviour
             messageCenter.Deregister<CloseShopMessage>(this);
             messageCenter.Deregister<RequestProductsSucceededMessage>(this);
             messageCenter.Deregister<OwnedProductsUpdatedMessage>(this);
+            messageCenter.Deregister<EscapeMessage>(this);
         }
     }
 
@@ -142,6 +145,16 @@ public class UIShopScreen : MonoBehaviour
     bool HandleProductsChangedMessage(IMessageProvider provider)
     {
         UpdatePrices();
+        return true;
+    }
+
+    bool HandleEscapeMessage(IMessageProvider provider)
+    {
+        if (m_active)
+        {
+            GameContext.messageDispatcher.AddMessage<CloseShopMessage>();
+        }
+
         return true;
     }
 

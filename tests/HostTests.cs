@@ -69,7 +69,7 @@ public class HostTests
     {
         using (Play play = new Play())
         {
-            var lines = play.Lines("press HomepageButton", "press PrivacyPolicyButton", "press RatingButton", "press FacebookButton", "press TwitterButton", "focus off");
+            var lines = play.Lines("press HomepageButton", "press PrivacyPolicyButton", "press RatingButton", "press FacebookButton", "press TwitterButton", "quit");
 
             Assert.Equal(new[] { Constants.homepageUrl, Constants.privacyPolicyUrl, Constants.storeUrl, Constants.facebookUrl, Constants.twitterUrl },
                          lines.Where(l => l.StartsWith("[url] ")).Select(l => l.Substring(6)));
@@ -83,8 +83,11 @@ public class HostTests
     {
         using (Play play = new Play())
         {
-            Assert.DoesNotContain("[app] quit", play.Lines("press ShopButton", "back", "press CloseShopButton", "press CreditsButton", "back"));
-            Assert.Contains("[app] quit", play.Lines("back"));
+            Assert.DoesNotContain("[app] quit", play.Lines("press ShopButton", "back"));
+            Assert.False(Play.Find<UIShopScreen>().isActive);
+            Assert.DoesNotContain("[app] quit", play.Lines("press CreditsButton", "back"));
+            var lines = play.Lines("back");
+            Assert.Equal(new[] { "[app] quit", "[analytics] session stop" }, lines.Where(l => l == "[app] quit" || l == "[analytics] session stop"));
         }
     }
 
@@ -116,8 +119,8 @@ public class HostTests
         {
             Assert.Contains("[sound] button volume 0.80", play.Lines("press ShopButton"));
 
-            play.Do("press SoundButton");
-            Assert.DoesNotContain(play.Lines("press CloseShopButton"), line => line.StartsWith("[sound]"));
+            play.Do("press CloseShopButton", "press SoundButton");
+            Assert.DoesNotContain(play.Lines("press ShopButton"), line => line.StartsWith("[sound]"));
         }
     }
 }

@@ -168,6 +168,7 @@ public class RoundTests
             play.Start();
             Assert.Equal("Game", Engine.loadedSceneName);
             Assert.Equal(rows, Rows());
+            Assert.All(board.GetComponentsInChildren<BoardTile>().Where(t => t.isOccupied), t => Assert.Equal(GameContext.colorManager.GetBlockColor(Play.settings.skin, 2), t.color));
             Assert.Equal(new object[] { score, 2, 2, 1 }, new object[] { scores.score, scores.multiplier, scores.blocks, scores.doubles });
             Assert.Equal(score.ToString(), Play.Find<UIHud>().scoreLabel.text);
             Assert.Equal(boost, Play.Find<BoostManager>().boostValue);

@@ -41,6 +41,9 @@ public class ScreenTests
             Assert.Equal(0, saved.session.score);
             Assert.Equal(string.Empty, saved.session.board);
 
+            // The result screen covers the HUD's options button.
+            Assert.DoesNotContain(play.Lines("press OptionsButton", "press HomeButton"), l => l.StartsWith("[press]"));
+
             play.Do("press " + button, "wait 1");
             Assert.Equal(scene, Engine.loadedSceneName);
         }
@@ -96,6 +99,9 @@ public class ScreenTests
             Assert.Equal(new object[] { Skin.Dark, Volume.Off, Handedness.Left }, new object[] { saved.skin, saved.soundVolume, saved.handedness });
             Assert.Equal(0f, Play.Find<SfxManager>().volume);
             Assert.Equal(theme.scoreFontColor, Play.Find<UIHud>().scoreLabel.color);
+            Assert.Equal(GameContext.colorManager.GetBlockColor(Skin.Dark, 7), Play.Find<UIBoostBar>().image.color);
+            Block preview = Play.Find<BlockPreview>().currentBlock;
+            Assert.Equal(GameContext.colorManager.GetBlockPreviewColor(Skin.Dark, 1), preview.GetComponentInChildren<SpriteRenderer>().color);
 
             play.Do("back", "drop 2 2", "press OptionsButton");
             int score = Play.Find<ScoreManager>().score;

@@ -68,6 +68,7 @@ public class ShopTests
         {
             play.Do("press ShopButton");
             Assert.True(shop.isActive && shop.root.activeSelf);
+            Assert.StartsWith("press: no active button", Assert.Single(play.Lines("press PlayButton")));
             Assert.Equal(new[] { "$1.99", "$0.99" }, new[] { shop.adsFreePriceLabel.text, shop.multiplierBoostPriceLabel.text });
             Assert.Contains("[analytics] screen Shop", play.Lines("focus off"));
 
@@ -114,7 +115,7 @@ public class ShopTests
             Assert.Equal(7, Play.Find<ScoreManager>().multiplier);
             Assert.Equal(1, Play.Find<ScoreManager>().boosts);
 
-            play.Do("press OptionsButton", "press ShopButton", "press BoostButton", "press SkinButton");
+            play.Do("press OptionsButton", "press SkinButton", "press ShopButton", "press BoostButton");
             Assert.False(play.saved.boostEnabled);
             Assert.Equal("boostOff_dark", Play.Find<UIBoostButton>().image.sprite.name);
             play.Do("press CloseShopButton", "press RestartButton", "wait 1");

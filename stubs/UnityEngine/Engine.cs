@@ -46,8 +46,7 @@ namespace UnityEngine
         /// game can start in the same process.
         public static void Reset()
         {
-            foreach (GameObject go in s_objects.ToArray())
-                DestroyNow(go);
+            Quit();
             s_objects.Clear();
             s_coroutines.Clear();
             s_toDestroy.Clear();
@@ -66,6 +65,14 @@ namespace UnityEngine
             Random.InitState(0);
             if (onReset != null)
                 onReset();
+        }
+
+        /// The application ends, as when the player quits: every loaded object is destroyed, with
+        /// its OnDestroy.
+        public static void Quit()
+        {
+            foreach (GameObject go in s_objects.ToArray())
+                DestroyNow(go);
         }
 
         public static void RegisterScene(string name, Action build)
@@ -193,6 +200,13 @@ namespace UnityEngine
                 DestroyNow(obj);
 
             Input.EndFrame();
+
+            // Application.Quit takes effect at the end of the frame.
+            if (quitRequested)
+            {
+                Quit();
+                return;
+            }
 
             if (s_pendingScene != null)
             {
