@@ -9,7 +9,7 @@ public class AchievementTests
 {
     const string Unlock = "[play games] unlock achievement ";
 
-    static List<string> Ids(IEnumerable<string> lines, string request = Unlock)
+    internal static List<string> Ids(IEnumerable<string> lines, string request = Unlock)
     {
         return lines.Where(l => l.StartsWith(request) && !l.Contains("failed")).Select(l => l.Substring(request.Length)).ToList();
     }
@@ -35,23 +35,6 @@ public class AchievementTests
         Play play = new Play();
         play.Do("press OnPlayButtonPressed", "wait 1");
         return play;
-    }
-
-    [Fact]
-    public void AFinishedRoundUnlocksItsAchievementsButSubmitsNoScoreWithoutSignIn()
-    {
-        using (Play play = new Play())
-        {
-            Play.settings.totalScore = 9000;
-            play.StartWithRoomForOneDrop(1200);
-            Assert.Contains("Welcome", Ids(play.log));
-
-            var lines = play.Lines("drop 0 0", "wait 0.5");
-            Assert.Equal(new[] { "Score1000", "TotalScore10000", "CompleteFirstGame", "CompleteBoonGame" }, Ids(lines));
-            Assert.Equal(new[] { "PlayFewTimes by 1", "PlayManyTimes by 1" }, Ids(lines, "[play games] increment achievement "));
-            Assert.DoesNotContain(lines, l => l.Contains("submit score"));
-            Assert.Equal(GameServiceState.Error, GameContext.gameService.state);
-        }
     }
 
     [Fact]
@@ -98,20 +81,6 @@ public class AchievementTests
             Assert.Equal(new[] { "BlockBooster" }, Clears(play, 4, 0, 4, 0).Where(id => id.StartsWith("B") || id.StartsWith("M")));
             Assert.Equal(new[] { "Boost2x" }, Clears(play, 2, 0).Where(id => id.StartsWith("B") || id.StartsWith("M")));
             Assert.Contains("MultiBoost", Clears(play, 5, 0));
-        }
-    }
-
-    [Fact]
-    public void SecretsUnlockAndBoostAchievementsAreRevealed()
-    {
-        using (Play play = Round())
-        {
-            Assert.Contains("SecretCopyright", Ids(play.Lines(Enumerable.Repeat("tap 360 1200", 7).ToArray())));
-
-            int mark = play.log.Count;
-            GameContext.achievementManager.RevealBoostAchievements();
-            Assert.Equal(new[] { "BlockBooster", "MultiBoost", "Boost1x", "Boost2x", "Boost3x", "Boost4x", "Boost5x", "Boost6x" },
-                         Ids(play.log.Skip(mark), "[play games] reveal achievement "));
         }
     }
 

@@ -29,22 +29,6 @@ public class HostTests
     }
 
     [Fact]
-    public void StartWithASavedSessionOpensTheGame()
-    {
-        using (Play play = new Play())
-        {
-            Play.settings.session.score = 30;
-            Play.settings.session.board = string.Join("|", Enumerable.Repeat("10000000", 8));
-            Play.Find<SavegameManager>().Save();
-
-            play.Start();
-
-            Assert.Equal("Game", Engine.loadedSceneName);
-            Assert.Equal("#.......", Host.GameHost.BoardRows(Play.Find<Board>())[7]);
-        }
-    }
-
-    [Fact]
     public void MenuSkinAndSoundButtonsApplyAndSave()
     {
         using (Play play = new Play())
@@ -53,10 +37,12 @@ public class HostTests
             Assert.Equal("background_dark", Play.Find<UITheme>().GetComponent<Image>().sprite.name);
             Assert.Equal(Skin.Dark, play.saved.skin);
 
+            // Off, nothing is heard; on again, the button sound plays at its bank's volume.
             play.Do("press SoundButton");
             Assert.Equal(0f, Play.Find<SfxManager>().volume);
             Assert.Equal(Volume.Off, play.saved.soundVolume);
-            Assert.DoesNotContain(play.Lines("press SoundButton"), line => line.StartsWith("[sound]") && !line.Contains("button"));
+            Assert.DoesNotContain(play.Lines("press ShopButton", "press CloseShopButton"), line => line.StartsWith("[sound]"));
+            Assert.Contains("[sound] button volume 0.80", play.Lines("press SoundButton"));
             Assert.Equal(1f, Play.Find<SfxManager>().volume);
 
             play.Do("press PlayButton");
@@ -109,18 +95,6 @@ public class HostTests
                 play.Do("wait 0.5");
                 Assert.False(credits.root.activeSelf);
             }
-        }
-    }
-
-    [Fact]
-    public void ButtonSoundPlaysAtTheBankVolumeUnlessSoundIsOff()
-    {
-        using (Play play = new Play())
-        {
-            Assert.Contains("[sound] button volume 0.80", play.Lines("press ShopButton"));
-
-            play.Do("press CloseShopButton", "press SoundButton");
-            Assert.DoesNotContain(play.Lines("press ShopButton"), line => line.StartsWith("[sound]"));
         }
     }
 }

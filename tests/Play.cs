@@ -16,10 +16,10 @@ public sealed class Play : IDisposable
     public readonly string folder;
     public GameHost host;
 
-    public Play(string folder = null)
+    public Play()
     {
-        this.folder = folder ?? Path.Combine(Path.GetTempPath(), "blocks-test-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(this.folder);
+        folder = Path.Combine(Path.GetTempPath(), "blocks-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(folder);
         Engine.output = log.Add;
         Start();
     }

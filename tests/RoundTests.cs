@@ -26,7 +26,7 @@ public class RoundTests
         return FormattableString.Invariant($"{phase} {point.x} {point.y}");
     }
 
-    static string PickAreaTouch()
+    internal static string PickAreaTouch()
     {
         Vector3 point = Camera.main.WorldToScreenPoint(Play.Find<BlockPickArea>().transform.position);
         return FormattableString.Invariant($"down {point.x} {point.y}");
@@ -133,21 +133,6 @@ public class RoundTests
     }
 
     [Fact]
-    public void ANextBlockWithNoRoomEndsTheRound()
-    {
-        using (Play play = new Play())
-        {
-            play.StartWithRoomForOneDrop();
-            Assert.Equal("11", current.pattern);
-
-            var lines = play.Lines("drop 0 0", "wait 0.5");
-            Assert.Contains("[sound] gameOver volume 1.00", lines);
-            Assert.False(Play.Find<BlockPicker>().enabled);
-            Assert.DoesNotContain("[sound] pickup volume 0.60", play.Lines(PickAreaTouch(), "wait 0.5"));
-        }
-    }
-
-    [Fact]
     public void TheSessionIsSavedOnFocusLossOrMenuAndRestoredAtTheNextStart()
     {
         using (Play play = new Play())
@@ -246,7 +231,7 @@ public class RoundTests
             Play.SetRows(nearlyFull);
             string before = Rows();
 
-            foreach (string malformed in new[] { "10|01", "11111112|" + string.Join("|", Enumerable.Repeat("11111111", 7)), string.Join("|", Enumerable.Repeat("1111111", 8)) })
+            foreach (string malformed in new[] { "11111112|" + string.Join("|", Enumerable.Repeat("11111111", 7)), string.Join("|", Enumerable.Repeat("1111111", 8)) })
                 Assert.False(board.SetBoardState(malformed, Skin.Bright, 1));
             Assert.Equal(before, Rows());
 

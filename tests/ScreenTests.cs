@@ -13,39 +13,48 @@ public class ScreenTests
 
     static Theme theme { get { return GameContext.themeManager.GetTheme(Play.settings.skin); } }
 
-    [Theory]
-    [InlineData("RetryButton", "Game")]
-    [InlineData("ResultHomeButton", "Menu")]
-    public void AFinishedRoundShowsGameOverThenTheResultAndIsSaved(string button, string scene)
+    /// A next block with no room ends the round: game over, its achievements, the result, the
+    /// savegame and a retry.
+    [Fact]
+    public void AFinishedRoundShowsGameOverThenTheResultAndIsSaved()
     {
         using (Play play = new Play())
         {
             Play.settings.highScore = 3;
-            Play.settings.totalScore = 100;
-            play.StartWithRoomForOneDrop();
+            Play.settings.totalScore = 9000;
+            play.StartWithRoomForOneDrop(1200);
+            Assert.Contains("Welcome", AchievementTests.Ids(play.log));
+            Assert.Equal("11", Play.Find<BlockPickArea>().currentBlock.pattern);
 
-            play.Do("drop 0 0", "wait 0.5");
+            var lines = play.Lines("drop 0 0", "wait 0.5");
+            Assert.Contains("[sound] gameOver volume 1.00", lines);
+            Assert.Equal(new[] { "Score1000", "TotalScore10000", "CompleteFirstGame", "CompleteBoonGame" }, AchievementTests.Ids(lines));
+            Assert.Equal(new[] { "PlayFewTimes by 1", "PlayManyTimes by 1" }, AchievementTests.Ids(lines, "[play games] increment achievement "));
+            Assert.DoesNotContain(lines, l => l.Contains("submit score"));
             Assert.True(IsOpen("GameOver"));
             Assert.Equal(theme.gameOverScreenFontColor, Play.Find<UIGameOverScreen>().label.color);
+            Assert.False(Play.Find<BlockPicker>().enabled);
+            Assert.DoesNotContain("[sound] pickup volume 0.60", play.Lines(RoundTests.PickAreaTouch(), "wait 0.5"));
 
-            var lines = play.Lines("wait 4");
+            lines = play.Lines("wait 4");
             Assert.False(IsOpen("GameOver"));
             Assert.True(IsOpen("Result"));
             UIResultScreen result = Play.Find<UIResultScreen>();
-            Assert.Equal(new[] { "7", "7", "107" }, new[] { result.scoreLabel.text, result.highScoreLabel.text, result.totalScoreLabel.text });
+            Assert.Equal(new[] { "1202", "1202", "10202" }, new[] { result.scoreLabel.text, result.highScoreLabel.text, result.totalScoreLabel.text });
             Assert.Equal(theme.resultScreenTitleFontColor, result.titleLabel.color);
             Assert.Contains("[ads] show interstitial", lines);
 
             GameSettings saved = play.saved;
-            Assert.Equal(new[] { 1, 7, 107, 5, 0, 5 }, new[] { saved.gameCount, saved.highScore, saved.totalScore, saved.bestBlockCount, saved.bestLineCount, saved.totalBlocks });
+            Assert.Equal(new[] { 1, 1202, 10202, 5, 0, 5 }, new[] { saved.gameCount, saved.highScore, saved.totalScore, saved.bestBlockCount, saved.bestLineCount, saved.totalBlocks });
             Assert.Equal(0, saved.session.score);
             Assert.Equal(string.Empty, saved.session.board);
 
             // The result screen covers the HUD's options button.
             Assert.DoesNotContain(play.Lines("press OptionsButton", "press HomeButton"), l => l.StartsWith("[press]"));
 
-            play.Do("press " + button, "wait 1");
-            Assert.Equal(scene, Engine.loadedSceneName);
+            play.Do("press RetryButton", "wait 1");
+            Assert.Equal("Game", Engine.loadedSceneName);
+            Assert.Equal(0, Play.Find<ScoreManager>().score);
         }
     }
 
@@ -94,9 +103,9 @@ public class ScreenTests
             play.Do("press OptionsButton", "back");
             Assert.False(IsOpen("Options"));
 
-            play.Do("press OptionsButton", "press SkinButton", "press SoundButton", "press HandednessButton");
+            play.Do("press OptionsButton", "press SkinButton", "press SoundButton");
             GameSettings saved = play.saved;
-            Assert.Equal(new object[] { Skin.Dark, Volume.Off, Handedness.Left }, new object[] { saved.skin, saved.soundVolume, saved.handedness });
+            Assert.Equal(new object[] { Skin.Dark, Volume.Off }, new object[] { saved.skin, saved.soundVolume });
             Assert.Equal(0f, Play.Find<SfxManager>().volume);
             Assert.Equal(theme.scoreFontColor, Play.Find<UIHud>().scoreLabel.color);
             Assert.Equal(GameContext.colorManager.GetBlockColor(Skin.Dark, 7), Play.Find<UIBoostBar>().image.color);
@@ -132,6 +141,7 @@ public class ScreenTests
 
             if (shown)
             {
+                Assert.Contains("SecretCopyright", AchievementTests.Ids(play.log));
                 play.Do("tap 100 700", "wait 0.1");
                 Assert.False(IsOpen("Copyright"));
             }

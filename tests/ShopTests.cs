@@ -23,6 +23,8 @@ public class ShopTests
         }
     }
 
+    /// Owned products are saved and applied: no ads, and the head-start boost, which also needs
+    /// its button on.
     [Fact]
     public void OwnedProductsAreSavedAndApplied()
     {
@@ -41,11 +43,32 @@ public class ShopTests
             Assert.Contains("[play games] reveal achievement SecretLuckyNumber", lines);
             Assert.Contains("[play games] reveal achievement Boost6x", lines);
 
+            UIBoostButton button = Play.Find<UIBoostButton>();
+            play.Do("press BoostButton");
+            Assert.Equal("boostOff_bright", button.image.sprite.name);
+            play.Do("press BoostButton");
+            Assert.Equal("boostOn_bright", button.image.sprite.name);
+
             // Neither banner nor interstitial in the game, and the pick area reaches the bottom.
             lines = play.Lines("press CloseShopButton", "press PlayButton", "wait 1");
             Assert.DoesNotContain(lines, l => l.StartsWith("[ads] show") || l.StartsWith("[ads] load"));
             BoxCollider2D area = Play.Find<BlockPickArea>().GetComponent<BoxCollider2D>();
             Assert.Equal(GameContext.cameraController.bottom, area.transform.position.y - area.size.y / 2, 3);
+            ScoreManager scores = Play.Find<ScoreManager>();
+            Assert.Equal(7, scores.multiplier);
+            Assert.True(scores.boostedAtStart);
+
+            // A restored session keeps its own multiplier.
+            play.Do("drop 2 2", "focus off");
+            play.Start();
+            Assert.Equal(7, Play.Find<ScoreManager>().multiplier);
+            Assert.Equal(1, Play.Find<ScoreManager>().boosts);
+
+            play.Do("press OptionsButton", "press SkinButton", "press ShopButton", "press BoostButton");
+            Assert.False(play.saved.boostEnabled);
+            Assert.Equal("boostOff_dark", Play.Find<UIBoostButton>().image.sprite.name);
+            play.Do("press CloseShopButton", "press RestartButton", "wait 1");
+            Assert.Equal(1, Play.Find<ScoreManager>().multiplier);
         }
     }
 
@@ -87,39 +110,6 @@ public class ShopTests
             play.Do("press OptionsButton", "press ShopButton", "back");
             Assert.False(shop.isActive);
             Assert.Equal("Game", Engine.loadedSceneName);
-        }
-    }
-
-    [Fact]
-    public void TheHeadStartBoostNeedsTheProductAndTheButtonOn()
-    {
-        using (Play play = new Play())
-        {
-            GoogleIAB.GrantPurchase(ProductManager.MultiplierBoostProductId);
-            play.Do("press ShopButton", "press BuyMultiplierBoostButton", "wait 0.2");
-            Assert.True(Play.settings.boostEnabled);
-            UIBoostButton button = Play.Find<UIBoostButton>();
-            play.Do("press BoostButton");
-            Assert.Equal("boostOff_bright", button.image.sprite.name);
-            play.Do("press BoostButton");
-            Assert.Equal("boostOn_bright", button.image.sprite.name);
-
-            play.Do("press CloseShopButton", "press PlayButton", "wait 1");
-            ScoreManager scores = Play.Find<ScoreManager>();
-            Assert.Equal(7, scores.multiplier);
-            Assert.True(scores.boostedAtStart);
-
-            // A restored session keeps its own multiplier.
-            play.Do("drop 2 2", "focus off");
-            play.Start();
-            Assert.Equal(7, Play.Find<ScoreManager>().multiplier);
-            Assert.Equal(1, Play.Find<ScoreManager>().boosts);
-
-            play.Do("press OptionsButton", "press SkinButton", "press ShopButton", "press BoostButton");
-            Assert.False(play.saved.boostEnabled);
-            Assert.Equal("boostOff_dark", Play.Find<UIBoostButton>().image.sprite.name);
-            play.Do("press CloseShopButton", "press RestartButton", "wait 1");
-            Assert.Equal(1, Play.Find<ScoreManager>().multiplier);
         }
     }
 }
