@@ -640,7 +640,7 @@ namespace UnityEngine
         static readonly object Skip = new object();
 
         /// Engine types copy all their data; the game's scripts copy what the engine serializes:
-        /// public fields and [SerializeField] ones, of serializable types.
+        /// public fields, of serializable types.
         static void CopyFields(object from, object to, Type type, Dictionary<Object, Object> map)
         {
             for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
@@ -650,7 +650,7 @@ namespace UnityEngine
                 {
                     if (field.IsDefined(typeof(NonSerializedAttribute), false))
                         continue;
-                    if (!engineType && !((field.IsPublic && !field.IsInitOnly) || field.IsDefined(typeof(SerializeField), false)))
+                    if (!engineType && !(field.IsPublic && !field.IsInitOnly))
                         continue;
                     if (!engineType && typeof(Delegate).IsAssignableFrom(field.FieldType))
                         continue;

@@ -37,11 +37,6 @@ namespace UnityEngine
             return !(a == b);
         }
 
-        public static implicit operator bool(Object o)
-        {
-            return !IsNull(o);
-        }
-
         public override bool Equals(object other)
         {
             return ReferenceEquals(this, other) || (other == null && m_destroyed);
@@ -60,11 +55,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)Engine.Clone(original);
-        }
-
-        public static Object Instantiate(Object original)
-        {
-            return Engine.Clone(original);
         }
 
         /// Takes effect at the end of the frame.
@@ -107,10 +97,6 @@ namespace UnityEngine
 
         public string tag = "Untagged";
         public int layer;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name) : this(name, new Type[0])
         {
@@ -274,18 +260,11 @@ namespace UnityEngine
             set { m_gameObject.name = value; }
         }
 
-        public string tag
-        {
-            get { return m_gameObject.tag; }
-            set { m_gameObject.tag = value; }
-        }
-
         public bool CompareTag(string tag) { return m_gameObject.CompareTag(tag); }
         public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
         public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return m_gameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
-        public void SendMessage(string methodName) { m_gameObject.SendMessage(methodName); }
     }
 
     public class Transform : Component, IEnumerable
@@ -301,12 +280,6 @@ namespace UnityEngine
         {
             get { return m_localPosition; }
             set { m_localPosition = value; }
-        }
-
-        public Quaternion localRotation
-        {
-            get { return m_localRotation; }
-            set { m_localRotation = value; }
         }
 
         public Vector3 localScale
@@ -473,11 +446,6 @@ namespace UnityEngine
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class SerializeField : Attribute
     {
     }
 
