@@ -90,8 +90,7 @@ namespace UnityEngine
 
     public enum TextureFormat
     {
-        ARGB32 = 5,
-        RGBA32 = 4
+        ARGB32 = 5
     }
 
     public class Texture2D : Texture
@@ -147,13 +146,7 @@ namespace UnityEngine
     /// Prints every clip it plays audibly: name and volume.
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
         public float volume = 1f;
-
-        public void Play()
-        {
-            PlayOneShot(clip, 1f);
-        }
 
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
         {
