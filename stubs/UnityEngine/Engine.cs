@@ -168,12 +168,6 @@ namespace UnityEngine
                     animator.Advance(deltaTime);
             }
 
-            foreach (MonoBehaviour mb in Behaviours())
-            {
-                if (mb.m_started && mb.isActiveAndEnabled && !mb.m_destroyed)
-                    Call(mb, "LateUpdate");
-            }
-
             if (onLateUpdate != null)
                 onLateUpdate();
 
