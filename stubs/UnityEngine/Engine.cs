@@ -494,7 +494,7 @@ namespace UnityEngine
         {
             Coroutine co = new Coroutine();
             co.owner = owner;
-            co.stack.Push(routine);
+            co.routine = routine;
             s_coroutines.Add(co);
             Advance(co);
             return co;
@@ -523,12 +523,9 @@ namespace UnityEngine
                 }
                 if (co.endOfFrame != endOfFrame)
                     continue;
-                if (co.waitFor != null && !co.waitFor.done)
-                    continue;
                 if (Time.frameCount < co.resumeFrame || Time.time + 1e-4f < co.resumeTime)
                     continue;
                 co.endOfFrame = false;
-                co.waitFor = null;
                 Advance(co);
             }
             s_coroutines.RemoveAll(c => c.done);
@@ -536,36 +533,22 @@ namespace UnityEngine
 
         static void Advance(Coroutine co)
         {
-            while (co.stack.Count > 0)
+            if (!co.routine.MoveNext())
             {
-                IEnumerator top = co.stack.Peek();
-                if (!top.MoveNext())
-                {
-                    co.stack.Pop();
-                    continue;
-                }
-
-                object yielded = top.Current;
-                if (yielded is IEnumerator)
-                {
-                    co.stack.Push((IEnumerator)yielded);
-                    continue;
-                }
-
-                co.resumeFrame = Time.frameCount + 1;
-                co.resumeTime = 0f;
-                if (yielded is Coroutine)
-                    co.waitFor = (Coroutine)yielded;
-                else if (yielded is WaitForSeconds)
-                    co.resumeTime = Time.time + ((WaitForSeconds)yielded).seconds;
-                else if (yielded is WaitForEndOfFrame)
-                {
-                    co.endOfFrame = true;
-                    co.resumeFrame = Time.frameCount;
-                }
+                co.done = true;
                 return;
             }
-            co.done = true;
+
+            object yielded = co.routine.Current;
+            co.resumeFrame = Time.frameCount + 1;
+            co.resumeTime = 0f;
+            if (yielded is WaitForSeconds)
+                co.resumeTime = Time.time + ((WaitForSeconds)yielded).seconds;
+            else if (yielded is WaitForEndOfFrame)
+            {
+                co.endOfFrame = true;
+                co.resumeFrame = Time.frameCount;
+            }
         }
 
         // ------------------------------------------------------------------

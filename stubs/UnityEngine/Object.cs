@@ -419,12 +419,11 @@ namespace UnityEngine
         }
     }
 
-    /// Handle of a running coroutine; a coroutine may wait for another by yielding it.
+    /// Handle of a running coroutine.
     public sealed class Coroutine
     {
         internal MonoBehaviour owner;
-        internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
-        internal Coroutine waitFor;
+        internal IEnumerator routine;
         internal float resumeTime;
         internal int resumeFrame;
         internal bool endOfFrame;
