@@ -7,16 +7,9 @@ using UnityEngine;
 
 public enum LeanTweenType
 {
-    notUsed,
     linear,
     easeInSine,
-    easeOutSine,
-    easeInOutSine,
-    easeInQuad,
-    easeOutQuad,
-    easeInOutQuad,
-    easeInCubic,
-    easeOutCubic
+    easeOutQuad
 }
 
 /// <summary>
@@ -113,20 +106,8 @@ public class LTDescr
         {
             case LeanTweenType.easeInSine:
                 return 1f - MathF.Cos(t * pi * 0.5f);
-            case LeanTweenType.easeOutSine:
-                return MathF.Sin(t * pi * 0.5f);
-            case LeanTweenType.easeInOutSine:
-                return 0.5f * (1f - MathF.Cos(t * pi));
-            case LeanTweenType.easeInQuad:
-                return t * t;
             case LeanTweenType.easeOutQuad:
                 return 1f - (1f - t) * (1f - t);
-            case LeanTweenType.easeInOutQuad:
-                return t < 0.5f ? 2f * t * t : 1f - 2f * (1f - t) * (1f - t);
-            case LeanTweenType.easeInCubic:
-                return t * t * t;
-            case LeanTweenType.easeOutCubic:
-                return 1f - (1f - t) * (1f - t) * (1f - t);
             default:
                 return t;
         }
