@@ -28,9 +28,7 @@ namespace Prime31
     {
         public enum GooglePurchaseState
         {
-            Purchased,
-            Canceled,
-            Refunded
+            Purchased
         }
 
         public string productId { get; set; }
@@ -181,7 +179,7 @@ namespace Prime31
             });
         }
 
-        public static void purchaseProduct(string sku, string developerPayload = "")
+        public static void purchaseProduct(string sku)
         {
             Debug.Log("[billing] purchase " + sku);
             Engine.Defer(delegate

@@ -10,9 +10,6 @@ namespace Prime31
 {
     public enum GPGLeaderboardTimeScope
     {
-        Unknown,
-        Today,
-        ThisWeek,
         AllTime
     }
 
