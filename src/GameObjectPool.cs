@@ -14,7 +14,6 @@ public class GameObjectPool : MonoBehaviour
         public GameObject template;
         public Transform parent;
         public int maxSize;
-        public Action<GameObject> onCreate;
         public List<PoolObject> objects = new List<PoolObject>();
     }
 
@@ -26,7 +25,6 @@ public class GameObjectPool : MonoBehaviour
         pool.template = template;
         pool.parent = parent;
         pool.maxSize = maxSize;
-        pool.onCreate = onCreate;
         m_pools[poolName] = pool;
 
         for (int i = 0; i < initialSize && i < maxSize; ++i)
@@ -83,11 +81,6 @@ public class GameObjectPool : MonoBehaviour
         // Clones start released (inactive) until claimed.
         poolObject.isAvailableForReuse = true;
         pool.objects.Add(poolObject);
-
-        if (pool.onCreate != null)
-        {
-            pool.onCreate(obj);
-        }
 
         return poolObject;
     }

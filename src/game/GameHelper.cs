@@ -146,11 +146,7 @@ namespace game
 
 		public static void TweenNextPickUpBlock(GameObject gameObject, Vector3 position, Action onComplete = null)
 		{
-			LTDescr tween = LeanTween.move(gameObject, position, NextBlockTweenDuration).setEase(NextBlockTweenType);
-			if (onComplete != null)
-			{
-				tween.setOnComplete(onComplete);
-			}
+			LeanTween.move(gameObject, position, NextBlockTweenDuration).setEase(NextBlockTweenType);
 		}
 
 		public static void TweenNextPreviewBlock(GameObject gameObject, Vector3 position)
