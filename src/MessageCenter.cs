@@ -11,12 +11,6 @@ public class MessageCenter : MonoBehaviour, game.IMessageDispatcher, game.IMessa
 {
     public delegate bool MessageHandler(game.IMessageProvider provider);
 
-    /// <summary>
-    /// Upper bound of messages dispatched in one frame; the rest wait for the next frame, so
-    /// handlers that keep queueing each other cannot hang the frame.
-    /// </summary>
-    private const int MaxMessagesPerFrame = 10000;
-
     private class Registration
     {
         public UnityEngine.Object owner;
@@ -73,7 +67,7 @@ public class MessageCenter : MonoBehaviour, game.IMessageDispatcher, game.IMessa
 
     private void DispatchMessages()
     {
-        for (int i = 0; i < MaxMessagesPerFrame && m_queue.Count > 0; ++i)
+        while (m_queue.Count > 0)
         {
             game.Message message = m_queue.Dequeue();
             Type type = message.GetType();
