@@ -175,12 +175,6 @@ namespace UnityEngine
                     animator.Advance(deltaTime);
             }
 
-            foreach (MonoBehaviour mb in Behaviours())
-            {
-                if (mb.m_started && mb.isActiveAndEnabled && !mb.m_destroyed)
-                    Call(mb, "LateUpdate");
-            }
-
             if (onLateUpdate != null)
                 onLateUpdate();
 
@@ -514,7 +508,7 @@ namespace UnityEngine
         {
             Coroutine co = new Coroutine();
             co.owner = owner;
-            co.stack.Push(routine);
+            co.routine = routine;
             s_coroutines.Add(co);
             Advance(co);
             return co;
@@ -543,12 +537,9 @@ namespace UnityEngine
                 }
                 if (co.endOfFrame != endOfFrame)
                     continue;
-                if (co.waitFor != null && !co.waitFor.done)
-                    continue;
                 if (Time.frameCount < co.resumeFrame || Time.time + 1e-4f < co.resumeTime)
                     continue;
                 co.endOfFrame = false;
-                co.waitFor = null;
                 Advance(co);
             }
             s_coroutines.RemoveAll(c => c.done);
@@ -556,36 +547,22 @@ namespace UnityEngine
 
         static void Advance(Coroutine co)
         {
-            while (co.stack.Count > 0)
+            if (!co.routine.MoveNext())
             {
-                IEnumerator top = co.stack.Peek();
-                if (!top.MoveNext())
-                {
-                    co.stack.Pop();
-                    continue;
-                }
-
-                object yielded = top.Current;
-                if (yielded is IEnumerator)
-                {
-                    co.stack.Push((IEnumerator)yielded);
-                    continue;
-                }
-
-                co.resumeFrame = Time.frameCount + 1;
-                co.resumeTime = 0f;
-                if (yielded is Coroutine)
-                    co.waitFor = (Coroutine)yielded;
-                else if (yielded is WaitForSeconds)
-                    co.resumeTime = Time.time + ((WaitForSeconds)yielded).seconds;
-                else if (yielded is WaitForEndOfFrame)
-                {
-                    co.endOfFrame = true;
-                    co.resumeFrame = Time.frameCount;
-                }
+                co.done = true;
                 return;
             }
-            co.done = true;
+
+            object yielded = co.routine.Current;
+            co.resumeFrame = Time.frameCount + 1;
+            co.resumeTime = 0f;
+            if (yielded is WaitForSeconds)
+                co.resumeTime = Time.time + ((WaitForSeconds)yielded).seconds;
+            else if (yielded is WaitForEndOfFrame)
+            {
+                co.endOfFrame = true;
+                co.resumeFrame = Time.frameCount;
+            }
         }
 
         // ------------------------------------------------------------------
@@ -654,7 +631,7 @@ namespace UnityEngine
         static readonly object Skip = new object();
 
         /// Engine types copy all their data; the game's scripts copy what the engine serializes:
-        /// public fields and [SerializeField] ones, of serializable types.
+        /// public fields, of serializable types.
         static void CopyFields(object from, object to, Type type, Dictionary<Object, Object> map)
         {
             for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
@@ -664,7 +641,7 @@ namespace UnityEngine
                 {
                     if (field.IsDefined(typeof(NonSerializedAttribute), false))
                         continue;
-                    if (!engineType && !((field.IsPublic && !field.IsInitOnly) || field.IsDefined(typeof(SerializeField), false)))
+                    if (!engineType && !(field.IsPublic && !field.IsInitOnly))
                         continue;
                     if (!engineType && typeof(Delegate).IsAssignableFrom(field.FieldType))
                         continue;
