@@ -218,14 +218,6 @@ namespace Host
                 Engine.Step();
                 return;
             }
-
-            // A button of the immediate-mode GUI (a debug window) is clicked on its label.
-            if (GUI.drawn.Contains("button " + name))
-            {
-                GUI.Click(name);
-                Engine.Step();
-                return;
-            }
             Engine.Write("press: no active button '" + name + "'; buttons: " + string.Join(", ", ActiveButtons()));
         }
 

@@ -33,7 +33,6 @@ public class LTDescr
     internal bool started;
     internal bool removed;
     internal LeanTweenType ease = LeanTweenType.linear;
-    internal Action onComplete;
 
     internal LTDescr(GameObject gameObject, Kind kind, Vector3 to, float time)
     {
@@ -46,12 +45,6 @@ public class LTDescr
     public LTDescr setEase(LeanTweenType easeType)
     {
         ease = easeType;
-        return this;
-    }
-
-    public LTDescr setOnComplete(Action onComplete)
-    {
-        this.onComplete = onComplete;
         return this;
     }
 
@@ -201,10 +194,6 @@ public static class LeanTween
             if (tween.Advance(dt))
             {
                 Remove(tween);
-                if (tween.onComplete != null)
-                {
-                    tween.onComplete();
-                }
             }
         }
     }

@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine's static services: Time (simulated: a fixed step per frame),
 // Application (scene loads at the end of the frame, URLs and quit printed), Debug, Screen,
 // QualitySettings, Input and the event system (answering what the host typed), and the immediate
-// mode GUI (drawing is recorded, not rendered; a button reports a click the host made on its label).
+// mode GUI (drawing is recorded, not rendered; a button reports no click: nothing in the game
+// opens the window that would draw one).
 using System;
 using System.Collections.Generic;
 
@@ -167,7 +168,6 @@ namespace UnityEngine
     {
         public delegate void WindowFunction(int id);
 
-        static List<string> s_clicks = new List<string>();
         static List<string> s_drawn = new List<string>();
 
         public static Color color = Color.white;
@@ -175,12 +175,6 @@ namespace UnityEngine
 
         /// What OnGUI drew in the last frame, one line an item.
         public static List<string> drawn { get; private set; }
-
-        /// Host side: the next GUI button with this label reports a click.
-        public static void Click(string label)
-        {
-            s_clicks.Add(label);
-        }
 
         public static void DrawTexture(Rect position, Texture image)
         {
@@ -203,7 +197,7 @@ namespace UnityEngine
         internal static bool Button(string text)
         {
             s_drawn.Add("button " + text);
-            return s_clicks.Remove(text);
+            return false;
         }
 
         internal static void Window(int id, string title)
@@ -219,12 +213,10 @@ namespace UnityEngine
         internal static void EndFrame()
         {
             drawn = s_drawn;
-            s_clicks.Clear();
         }
 
         internal static void Reset()
         {
-            s_clicks.Clear();
             s_drawn = new List<string>();
             drawn = s_drawn;
             color = Color.white;
