@@ -238,14 +238,14 @@ namespace Host
             if (binding.button == null || !binding.button.activeInHierarchy)
                 return false;
             GameObject cover = TopCover();
-            for (Transform t = binding.button.transform; cover != null; t = t.parent)
+            if (cover == null)
+                return true;
+            for (Transform t = binding.button.transform; t != null; t = t.parent)
             {
-                if (t == null)
-                    return false;
                 if (t == cover.transform)
                     return true;
             }
-            return true;
+            return false;
         }
 
         /// The root of the top-most open covering screen, or null.

@@ -200,7 +200,7 @@ namespace UnityEngine
             return false;
         }
 
-        internal static void Window(int id, string title)
+        internal static void Window(string title)
         {
             s_drawn.Add("window " + title);
         }
@@ -228,7 +228,7 @@ namespace UnityEngine
         /// A window draws its contents at once.
         public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, string text)
         {
-            GUI.Window(id, text);
+            GUI.Window(text);
             func(id);
             return screenRect;
         }
