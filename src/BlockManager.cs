@@ -172,9 +172,8 @@ public class BlockManager : MonoBehaviour
 
             List<string> poolNames = new List<string>(groupDef.blocks.Count);
 
-            // Counts patterns across the whole group, so pool names run name_1, name_2, ...
-            // continuing from the previous block rather than restarting per block. A block used in
-            // two groups therefore gets overlapping pool names.
+            // Counts patterns across the whole group, so pool names run group_1, group_2, ...
+            // continuing from the previous block rather than restarting per block.
             int globalBlockIndex = 1;
             foreach (game.BlockDef blockDef in groupDef.blocks)
             {
@@ -183,7 +182,7 @@ public class BlockManager : MonoBehaviour
 
                 foreach (string pattern in blockDef.patterns)
                 {
-                    string name = ConstructPoolName(blockDef.name,
+                    string name = ConstructPoolName(groupDef.name,
                                                     globalBlockIndex);
                     poolNames.Add(name);
 

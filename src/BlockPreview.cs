@@ -79,9 +79,7 @@ public class BlockPreview : MonoBehaviour
         // We want to stay above any banner ads.
         float bannerHeightInUnits = game.GameHelper.GetBannerHeightInUnits();
         float width = board.boardSize.x;
-        // The banner height is added here but subtracted in BlockPickArea, so the two areas
-        // compute different heights.
-        float height = y - cameraController.bottom + bannerHeightInUnits;
+        float height = y - (cameraController.bottom + bannerHeightInUnits);
 
         areaSize = new Vector2(width, height);
 
@@ -90,7 +88,7 @@ public class BlockPreview : MonoBehaviour
         float offsetX = board.boardSize.x * 0.4f;
         Vector3 position = m_transform.position;
         position.x = board.transform.position.x + offsetX;
-        position.y = cameraController.bottom + height / 2.0f;
+        position.y = cameraController.bottom + bannerHeightInUnits + height / 2.0f;
 
         m_rightPosition = position;
 

@@ -23,7 +23,7 @@ public class ColorManager : MonoBehaviour
   public Color GetBlockOutlineColor(game.Skin skin, int multiplier)
   {
     game.ColorPalette palette   = GetPalette(skin);
-    if (palette.blockOutlines != null && palette.blockOutlines.Length > 0 && multiplier <= palette.blocks.Length)
+    if (palette.blockOutlines != null && palette.blockOutlines.Length > 0 && multiplier <= palette.blockOutlines.Length)
     {
       return palette.blockOutlines[multiplier - 1];
     }
@@ -46,7 +46,7 @@ public class ColorManager : MonoBehaviour
   public Color GetIconTextColor(game.Skin skin, int multiplier)
   {
     game.ColorPalette palette   = GetPalette(skin);
-    if (palette.iconTexts != null && palette.iconTexts.Length > 0 && multiplier <= palette.blocks.Length)
+    if (palette.iconTexts != null && palette.iconTexts.Length > 0 && multiplier <= palette.iconTexts.Length)
     {
       return palette.iconTexts[multiplier - 1];
     }

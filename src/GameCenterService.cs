@@ -121,7 +121,10 @@ class GameCenterService : game.IGameService
 #if UNITY_IOS
     Social.ReportProgress(achievementId, 100.0f, (bool success) =>
     {
-      IdentifierLookUp.instance.gameCenterDataService.SetAchievementProgress(achievementId, 100.0f);
+      if (success)
+      {
+        IdentifierLookUp.instance.gameCenterDataService.SetAchievementProgress(achievementId, 100.0f);
+      }
     });
 #endif // UNITY_IOS
   }
@@ -147,7 +150,10 @@ class GameCenterService : game.IGameService
 #if UNITY_IOS
     Social.ReportProgress(achievementId, percentage, (success) =>
     {
-      IdentifierLookUp.instance.gameCenterDataService.SetAchievementProgress(achievementId, 100.0f);
+      if (success)
+      {
+        IdentifierLookUp.instance.gameCenterDataService.SetAchievementProgress(achievementId, percentage);
+      }
     });
 #endif // UNITY_IOS
   }

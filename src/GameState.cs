@@ -112,6 +112,7 @@ public class GameState : MonoBehaviour
 
 	private void OnDestroy()
 	{
+		DeregisterMessages();
 	}
 
 	// ------------------------------------------

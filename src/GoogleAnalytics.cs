@@ -78,7 +78,11 @@ public class GoogleAnalytics : MonoBehaviour
 	{
 		s_m_instance = this;
 
+#if UNITY_IOS
+		m_googleAnalytics = m_googleAnalyticsProdIOS;
+#else
 		m_googleAnalytics = m_googleAnalyticsProdAndroid;
+#endif
 
 		if (m_googleAnalytics != null)
 		{

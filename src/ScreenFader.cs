@@ -48,7 +48,7 @@ public class ScreenFader : MonoBehaviour
 	    if (!enabled)
 	        enabled = true;
 	        
-		SetTextureColor(sourceColor);
+		SetTextureColor(Color.white);
    
 		// The colours' own alpha values are ignored. sourceAlpha and targetAlpha replace them.
 		sourceColor.a = sourceAlpha;
@@ -61,22 +61,34 @@ public class ScreenFader : MonoBehaviour
     
     IEnumerator DoFade(Color sourceColor, Color targetColor, float duration, float delay, System.Action onComplete) 
     {
+       	// wait, in real time as the lerp below
+        if (delay > 0.0f)
+        {
+            float delayEnd = Time.realtimeSinceStartup + delay;
+            while (Time.realtimeSinceStartup < delayEnd)
+            {
+                yield return 0;
+            }
+        }
+
     	if (sourceColor == targetColor)
     	{
      		m_currentColor = targetColor;
+            if (onComplete != null)
+            {
+                onComplete();
+            }
 			yield break;
        	}
-
-       	// wait
-        if (delay > 0.0f)
-        {
-            yield return new WaitForSeconds(delay);
-        }
 
        	// done !
 		if (duration == 0.0f)
 		{
 		    m_currentColor = targetColor;
+            if (onComplete != null)
+            {
+                onComplete();
+            }
 			yield break;
 		}
 
@@ -105,6 +117,11 @@ public class ScreenFader : MonoBehaviour
         }
     }
     
+    void OnDestroy()
+    {
+        Destroy(m_texture);
+    }
+
     void SetTextureColor(Color color)
     {
 		m_texture.SetPixel(1, 1, color);

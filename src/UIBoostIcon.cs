@@ -147,7 +147,7 @@ public class UIBoostIcon : MonoBehaviour
         }
         else
         {
-            position.x = m_originPosition.x + offset;
+            position.x = m_originPosition.x - offset;
         }
 
 		m_rectTransform.anchoredPosition = position;

@@ -38,7 +38,7 @@ public class UIBoostKnob : MonoBehaviour
 	{
 		bool isEnabled = image.enabled;
 
-		if (shouldEnable && !isEnabled)
+		if (shouldEnable && (!isEnabled || m_disappearing))
 		{
 			m_animator.Play(AppearAnim, 0, 0f);
 			image.enabled = true;

@@ -41,7 +41,7 @@ public class Wave : MonoBehaviour
 
     void OnNextWaveTile(WaveTile waveTile)
     {
-        if (waveTile.index < m_tiles.Count - 1)
+        if (waveTile.index < m_tiles.Count - 1 && m_tiles[waveTile.index + 1].isActive)
         {
             m_tiles[waveTile.index + 1].Wave();
         }

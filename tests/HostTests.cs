@@ -29,6 +29,21 @@ public class HostTests
     }
 
     [Fact]
+    public void AFadeEndsOnItsTargetColourAndAZeroLengthFadeStillLoadsTheScene()
+    {
+        using (Play play = new Play())
+        {
+            Play.Find<ScreenFader>().Fade(Color.black, Color.white, 1f, 1f, 0.2f);
+            play.Do("wait 0.3");
+            Assert.Equal(new[] { "texture 720x1280 colour " + Color.white }, GUI.drawn);
+
+            Play.Find<SceneLoader>().fadeOutDuration = 0f;
+            play.Do("press PlayButton", "wait 0.1");
+            Assert.Equal("Game", Engine.loadedSceneName);
+        }
+    }
+
+    [Fact]
     public void MenuSkinAndSoundButtonsApplyAndSave()
     {
         using (Play play = new Play())

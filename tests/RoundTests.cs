@@ -49,6 +49,9 @@ public class RoundTests
             Assert.Same(next, Play.Find<BlockQueue>().Peek(0));
             Assert.Equal("Open", Play.Find<TouchCircle>().GetComponent<Animator>().currentStateName);
 
+            // Both areas reach from the board down to the top of the banner.
+            Assert.Equal(Play.Find<BlockPickArea>().areaSize.y, Play.Find<BlockPreview>().areaSize.y, 4);
+
             play.Do("drop 2 2");
             Assert.Same(next, current);
         }
@@ -238,6 +241,45 @@ public class RoundTests
             BlockManager blocks = Play.Find<BlockManager>();
             Assert.True(board.TestSpaceForBlock(blocks.GetBlock(0, 0)));
             Assert.False(board.TestSpaceForBlock(blocks.GetBlock(0, 1)));
+        }
+    }
+
+    [Fact]
+    public void ABlockInTwoGroupsKeepsItsPatternsInEachGroup()
+    {
+        using (Play play = new Play())
+        {
+            play.Do("press OnPlayButtonPressed", "wait 1");
+            GameObject holder = new GameObject("blocks");
+            holder.SetActive(false);
+            holder.AddComponent<GameObjectPool>();
+            BlockManager blocks = holder.AddComponent<BlockManager>();
+            blocks.blockConfig = new TextAsset(@"{
+                ""block"": {""name"": ""a"", ""pattern"": [""1"", ""11""]},
+                ""block"": {""name"": ""b"", ""pattern"": [""111""]},
+                ""group"": {""name"": ""g1"", ""blocks"": [""a""], ""bucket"": [0, 1]},
+                ""group"": {""name"": ""g2"", ""blocks"": [""b"", ""a""], ""bucket"": [0, 1]}
+            }");
+            holder.SetActive(true);
+
+            Assert.Equal(new[] { "1", "11", "111", "1", "11" },
+                         new[] { blocks.GetBlock(0, 0), blocks.GetBlock(0, 1), blocks.GetBlock(1, 0), blocks.GetBlock(1, 1), blocks.GetBlock(1, 2) }.Select(b => b.pattern));
+        }
+    }
+
+    [Fact]
+    public void AWaveAlongAShortLineMovesOnlyItsActiveTiles()
+    {
+        using (Play play = new Play())
+        {
+            play.Do("press OnPlayButtonPressed", "wait 1");
+            Wave wave = Play.Find<WaveManager>().GetWave();
+            wave.Activate(board.GetComponentsInChildren<BoardTile>().Take(3).ToList(), Color.white);
+            play.Do("wait 0.3");
+
+            WaveTile[] tiles = wave.GetComponentsInChildren<WaveTile>();
+            Assert.Equal("Wave", tiles[2].GetComponent<Animator>().currentStateName);
+            Assert.NotEqual("Wave", tiles[3].GetComponent<Animator>().currentStateName);
         }
     }
 

@@ -84,6 +84,34 @@ public class ScreenTests
         }
     }
 
+    /// A right-origin icon follows the fill edge leftwards; a knob that starts to disappear as the
+    /// meter drains stays shown when a clear refills the meter.
+    [Fact]
+    public void TheBoostIconAndKnobsFollowTheMeter()
+    {
+        using (Play play = new Play())
+        {
+            play.Do("press OnPlayButtonPressed", "wait 1");
+            UIBoostBar bar = Play.Find<UIBoostBar>();
+            UIBoostIcon icon = Play.Find<UIBoostIcon>();
+            icon.origin = UIBoostIcon.Origin.Right;
+            float start = ((RectTransform)icon.transform).anchoredPosition.x;
+            Play.SetRows(Play.RowAndColumnFor(Play.Find<BlockPickArea>().currentBlock));
+            play.Do("drop 0 0", "wait 0.1");
+            Assert.Equal(start - bar.barWidth * bar.fillAmount, ((RectTransform)icon.transform).anchoredPosition.x, 3);
+            Assert.True(((RectTransform)icon.transform).anchoredPosition.x < start);
+
+            play.Do("wait 2.85");
+            Assert.True(Play.Find<BoostManager>().boostValue < 2f);
+            GameContext.messageDispatcher.AddMessage<DropBlockSuccessMessage>().numClearedLines = 1;
+            for (int i = 0; i < 15; i++)
+            {
+                Engine.Step();
+                Assert.True(bar.knobs[1].image.enabled);
+            }
+        }
+    }
+
     [Fact]
     public void OptionsOpenStopTheDragCloseAndApplyTheirButtons()
     {

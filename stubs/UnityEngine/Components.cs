@@ -110,6 +110,11 @@ namespace UnityEngine
             m_pixels[Index(x, y)] = color;
         }
 
+        public Color GetPixel(int x, int y)
+        {
+            return m_pixels[Index(x, y)];
+        }
+
         int Index(int x, int y)
         {
             x = Mathf.Clamp(x, 0, width - 1);

@@ -402,9 +402,15 @@ namespace UnityEngine
             if (obj.m_destroyed)
                 return;
             GameObject go = obj as GameObject;
+            Component c = obj as Component;
+            if (go == null && c == null)
+            {
+                // An asset, such as a texture made at run time.
+                obj.m_destroyed = true;
+                return;
+            }
             if (go == null)
             {
-                Component c = (Component)obj;
                 MonoBehaviour mb = c as MonoBehaviour;
                 if (mb != null)
                     DestroyBehaviour(mb);

@@ -178,7 +178,9 @@ namespace UnityEngine
 
         public static void DrawTexture(Rect position, Texture image)
         {
-            s_drawn.Add(string.Format("texture {0}x{1} tint {2}", position.width, position.height, color));
+            // What reaches the screen: the texture's colour tinted by GUI.color.
+            Color shown = color * ((Texture2D)image).GetPixel(0, 0);
+            s_drawn.Add(string.Format("texture {0}x{1} colour {2}", position.width, position.height, shown));
         }
 
         public static void FocusWindow(int windowID)
