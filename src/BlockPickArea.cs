@@ -145,7 +145,7 @@ public class BlockPickArea : MonoBehaviour
         // normal Tween function to position it at the drag position.
         m_block.position = m_blockPreview.transform.position;
 
-        // GameObjectPoolManager returns blocks at 100% scale.
+        // GameObjectPool returns blocks at 100% scale.
         // We must scale the block down to its standard pick scale;
         m_block.SetScale(blockScale);
         // We must reset the sorting layer as it may have been changed during 

@@ -54,17 +54,17 @@ public class BlockPicker : MonoBehaviour
 
     void RegisterMessages()
     {
-        MessageCenter c = game.GameContext.messageCenter;
-        if (c != null)
+        MessageCenter messageCenter = game.GameContext.messageCenter;
+        if (messageCenter != null)
         {
-            c.Register<game.OpenOptionsMessage>(this, HandleOpenOptionsMessage);
-            c.Register<game.CloseOptionsMessage>(this, HandleCloseOptionsMessage);
-            c.Register<game.TouchBeganMessage>(this, HandleTouchBeganMessage);
-            c.Register<game.TouchMovedMessage>(this, HandleTouchMovedMessage);
-            c.Register<game.TouchEndedMessage>(this, HandleTouchEndedMessage);
-            c.Register<game.GameOverMessage>(this, HandleGameOverMessage);
-            c.Register<game.SkinChangedMessage>(this, HandleSkinChangedMessage);
-            c.Register<game.MultiplierUpdatedMessage>(this, HandleMultiplierUpdatedMessage);
+            messageCenter.Register<game.OpenOptionsMessage>(this, HandleOpenOptionsMessage);
+            messageCenter.Register<game.CloseOptionsMessage>(this, HandleCloseOptionsMessage);
+            messageCenter.Register<game.TouchBeganMessage>(this, HandleTouchBeganMessage);
+            messageCenter.Register<game.TouchMovedMessage>(this, HandleTouchMovedMessage);
+            messageCenter.Register<game.TouchEndedMessage>(this, HandleTouchEndedMessage);
+            messageCenter.Register<game.GameOverMessage>(this, HandleGameOverMessage);
+            messageCenter.Register<game.SkinChangedMessage>(this, HandleSkinChangedMessage);
+            messageCenter.Register<game.MultiplierUpdatedMessage>(this, HandleMultiplierUpdatedMessage);
         }
     }
 
@@ -72,17 +72,17 @@ public class BlockPicker : MonoBehaviour
 
     void DeregisterMessages()
     {
-        MessageCenter c = game.GameContext.messageCenter;
-        if (c != null)
+        MessageCenter messageCenter = game.GameContext.messageCenter;
+        if (messageCenter != null)
         {
-            c.Deregister<game.OpenOptionsMessage>(this);
-            c.Deregister<game.CloseOptionsMessage>(this);
-            c.Deregister<game.TouchBeganMessage>(this);
-            c.Deregister<game.TouchMovedMessage>(this);
-            c.Deregister<game.TouchEndedMessage>(this);
-            c.Deregister<game.GameOverMessage>(this);
-            c.Deregister<game.SkinChangedMessage>(this);
-            c.Deregister<game.MultiplierUpdatedMessage>(this);
+            messageCenter.Deregister<game.OpenOptionsMessage>(this);
+            messageCenter.Deregister<game.CloseOptionsMessage>(this);
+            messageCenter.Deregister<game.TouchBeganMessage>(this);
+            messageCenter.Deregister<game.TouchMovedMessage>(this);
+            messageCenter.Deregister<game.TouchEndedMessage>(this);
+            messageCenter.Deregister<game.GameOverMessage>(this);
+            messageCenter.Deregister<game.SkinChangedMessage>(this);
+            messageCenter.Deregister<game.MultiplierUpdatedMessage>(this);
         }
     }
 
@@ -164,8 +164,8 @@ public class BlockPicker : MonoBehaviour
             m_block.position = worldPos + Vector2.up * offsetY;
             m_lastPosition = worldPos;
 
-            game.HighlightBoardMessage layoutMessage = m_messageDispatcher.AddMessage<game.HighlightBoardMessage>();
-            layoutMessage.block = m_block;
+            game.HighlightBoardMessage highlightMessage = m_messageDispatcher.AddMessage<game.HighlightBoardMessage>();
+            highlightMessage.block = m_block;
         }
     }
 

@@ -42,14 +42,14 @@ public class BlockPreview : MonoBehaviour
 
     void RegisterMessages()
     {
-        MessageCenter c = game.GameContext.messageCenter;
-        if (c != null)
+        MessageCenter messageCenter = game.GameContext.messageCenter;
+        if (messageCenter != null)
         {
-            c.Register<game.DequeuedBlockMessage>(this, HandleDequeuedBlockMessageMessage);
-            c.Register<game.SavegameLoadedMessage>(this, HandleSavegameLoadedMessage);
-            c.Register<game.HandednessChangedMessage>(this, HandleHandednessChangedMessage);
-            c.Register<game.SkinChangedMessage>(this, HandleSkinChangedMessage);
-            c.Register<game.MultiplierUpdatedMessage>(this, HandleMultiplierUpdatedMessage);
+            messageCenter.Register<game.DequeuedBlockMessage>(this, HandleDequeuedBlockMessage);
+            messageCenter.Register<game.SavegameLoadedMessage>(this, HandleSavegameLoadedMessage);
+            messageCenter.Register<game.HandednessChangedMessage>(this, HandleHandednessChangedMessage);
+            messageCenter.Register<game.SkinChangedMessage>(this, HandleSkinChangedMessage);
+            messageCenter.Register<game.MultiplierUpdatedMessage>(this, HandleMultiplierUpdatedMessage);
         }
     }
 
@@ -57,14 +57,14 @@ public class BlockPreview : MonoBehaviour
 
     void DeregisterMessages()
     {
-        MessageCenter c = game.GameContext.messageCenter;
-        if (c != null)
+        MessageCenter messageCenter = game.GameContext.messageCenter;
+        if (messageCenter != null)
         {
-            c.Deregister<game.DequeuedBlockMessage>(this);
-            c.Deregister<game.SavegameLoadedMessage>(this);
-            c.Deregister<game.HandednessChangedMessage>(this);
-            c.Deregister<game.SkinChangedMessage>(this);
-            c.Deregister<game.MultiplierUpdatedMessage>(this);
+            messageCenter.Deregister<game.DequeuedBlockMessage>(this);
+            messageCenter.Deregister<game.SavegameLoadedMessage>(this);
+            messageCenter.Deregister<game.HandednessChangedMessage>(this);
+            messageCenter.Deregister<game.SkinChangedMessage>(this);
+            messageCenter.Deregister<game.MultiplierUpdatedMessage>(this);
         }
     }
 
@@ -162,9 +162,9 @@ public class BlockPreview : MonoBehaviour
 
 
 
-    bool HandleDequeuedBlockMessageMessage(game.IMessageProvider provider)
+    bool HandleDequeuedBlockMessage(game.IMessageProvider provider)
     {
-        // The BlockPickArea dequeued tthe previous next block.
+        // The BlockPickArea dequeued the previous next block.
         // Show the new next block.
         ShowNextBlock();
         return true;

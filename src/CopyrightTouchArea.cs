@@ -74,12 +74,12 @@ public class CopyrightTouchArea : MonoBehaviour
   private void TestTouch(Vector2 touchPosition)
   {
     Vector3 worldPosition   = game.GameHelper.ConvertScreenToWorldPoint(touchPosition, m_camera);
-    int colliders           = Physics2D.OverlapPointNonAlloc(worldPosition, m_colliders, layerMask);
+    int hits                = Physics2D.OverlapPointNonAlloc(worldPosition, m_colliders, layerMask);
 
-    if (colliders > 0)
+    if (hits > 0)
     {
-      GameObject block      = m_colliders[0].gameObject;
-      if (block.CompareTag("CopyrightArea"))
+      GameObject area       = m_colliders[0].gameObject;
+      if (area.CompareTag("CopyrightArea"))
       {
         float time          = Time.time;
         int count           = m_taps.Count;

@@ -179,11 +179,11 @@ internal class GooglePlayService : IGameService
         this.hasLicenseCheckFailed = true;
     }
 
-    private void OnUnlockAchievementSucceeded(string achievmentId, bool newlyUnlocked)
+    private void OnUnlockAchievementSucceeded(string achievementId, bool newlyUnlocked)
     {
     }
 
-    private void OnUnlockAchievementFailed(string achievmentId, string error)
+    private void OnUnlockAchievementFailed(string achievementId, string error)
     {
     }
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-/// put on GameObject that need to be pooled (see PoolItem)
+/// put on GameObject that need to be pooled (see GameObjectPool)
 public class PoolObject : MonoBehaviour
 {
 	bool m_isAvailableForReuse = true;

@@ -141,7 +141,7 @@ public class UIBoostBar : MonoBehaviour
 	{
 		if (m_colorTweenInProgress)
 		{
-			TweenTileColor();
+			TweenBarColor();
 		}
 
 		if (m_showFullBar > 0f)
@@ -211,14 +211,14 @@ public class UIBoostBar : MonoBehaviour
 		}
 	}
 
-	void TweenTileColor()
+	void TweenBarColor()
 	{
 		// Eases from white to the target colour over boardColorTweenTime; the clamp means the
 		// tween ends on an exact 1.
 		float normalized = Mathf.Clamp01(m_elapsedTweenTime / GameContext.cheatsheet.boardColorTweenTime);
-		Color newBoardColor = Color.Lerp(Color.white, m_tweenTargetColor, Tween.EaseOutCubic(0f,
+		Color newBarColor = Color.Lerp(Color.white, m_tweenTargetColor, Tween.EaseOutCubic(0f,
 		                                                                                     1f, normalized));
-		UpdateColor(newBoardColor);
+		UpdateColor(newBarColor);
 
 		m_elapsedTweenTime += Time.smoothDeltaTime;
 

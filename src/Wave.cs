@@ -10,9 +10,9 @@ public class Wave : MonoBehaviour
     {
         // Only the first boardTiles.Count wave tiles are placed; boardTiles must not hold more
         // entries than there are wave tiles.
-        for (int i = boardTiles.Count, ilen = 0; ilen < i; ilen++)
+        for (int count = boardTiles.Count, i = 0; i < count; i++)
         {
-            m_tiles[ilen].Activate(color, boardTiles[ilen].position);
+            m_tiles[i].Activate(color, boardTiles[i].position);
         }
 
         // Only the first tile starts waving; each later tile is started by its predecessor through
@@ -22,17 +22,17 @@ public class Wave : MonoBehaviour
 
     public void SetColor(Color color)
     {
-        for (int i = m_tiles.Count, ilen = 0; ilen < i; ilen++)
+        for (int count = m_tiles.Count, i = 0; i < count; i++)
         {
-            m_tiles[ilen].SetColor(color);
+            m_tiles[i].SetColor(color);
         }
     }
 
     void Deactivate()
     {
-        for (int i = m_tiles.Count, ilen = 0; ilen < i; ilen++)
+        for (int count = m_tiles.Count, i = 0; i < count; i++)
         {
-            m_tiles[ilen].Deactivate();
+            m_tiles[i].Deactivate();
         }
 
         // Returning to the pool comes last, after every tile is hidden.

@@ -16,14 +16,14 @@ public class WaveManager : MonoBehaviour
 
     public Wave GetWave()
     {
-        GameObject gameObject = m_pool.GetGameObject(WavePoolName);
-        return gameObject.GetComponent<Wave>();
+        GameObject waveObject = m_pool.GetGameObject(WavePoolName);
+        return waveObject.GetComponent<Wave>();
     }
 
     public WaveFlash GetWaveFlash()
     {
-        GameObject gameObject = m_pool.GetGameObject(FlashPoolName);
-        return gameObject.GetComponent<WaveFlash>();
+        GameObject flashObject = m_pool.GetGameObject(FlashPoolName);
+        return flashObject.GetComponent<WaveFlash>();
     }
 
     public void SetWaveColor(Color color)
@@ -55,22 +55,22 @@ public class WaveManager : MonoBehaviour
 
     void CreateWaves()
     {
-        GameObject gameObject = Instantiate(game.GameContext.prefabs.wave);
-        gameObject.name = WavePoolName;
-        gameObject.transform.parent = transform;
+        GameObject template = Instantiate(game.GameContext.prefabs.wave);
+        template.name = WavePoolName;
+        template.transform.parent = transform;
         // The template stays inactive so it never shows or runs; the pool works from it.
-        gameObject.SetActive(false);
+        template.SetActive(false);
 
-        m_pool.CreatePool(WavePoolName, gameObject, transform, WaveCount, 48, null);
+        m_pool.CreatePool(WavePoolName, template, transform, WaveCount, 48, null);
     }
 
     void CreateFlashes()
     {
-        GameObject gameObject = Instantiate(game.GameContext.prefabs.waveFlash);
-        gameObject.name = FlashPoolName;
-        gameObject.transform.parent = transform;
-        gameObject.SetActive(false);
+        GameObject template = Instantiate(game.GameContext.prefabs.waveFlash);
+        template.name = FlashPoolName;
+        template.transform.parent = transform;
+        template.SetActive(false);
 
-        m_pool.CreatePool(FlashPoolName, gameObject, transform, WaveCount, 48, null);
+        m_pool.CreatePool(FlashPoolName, template, transform, WaveCount, 48, null);
     }
 }
