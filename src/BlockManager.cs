@@ -186,7 +186,7 @@ public class BlockManager : MonoBehaviour
                                                     globalBlockIndex);
                     poolNames.Add(name);
 
-                    GameObject obj = (GameObject)Instantiate(game.GameContext.prefabs.block);
+                    GameObject obj = Instantiate(game.GameContext.prefabs.block);
                     // The template's object name numbers patterns within one block, which differs
                     // from the pool name's group-wide counter.
                     obj.name = blockDef.name + "_" + blockVariation;

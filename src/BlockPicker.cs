@@ -125,8 +125,7 @@ public class BlockPicker : MonoBehaviour
                     m_isDragging = true;
                     // Sent after the block is taken, so BlockPickArea releases its reference while
                     // this picker still holds it.
-                    game.PickUpBlockMessage message;
-                    message = m_messageDispatcher.AddMessage<game.PickUpBlockMessage>();
+                    game.PickUpBlockMessage message = m_messageDispatcher.AddMessage<game.PickUpBlockMessage>();
                     message.pickPosition = worldPos;
                 }
             }
@@ -253,8 +252,7 @@ public class BlockPicker : MonoBehaviour
         {
             if (m_block != null)
             {
-                game.DropBlockFailMessage message;
-                message = m_messageDispatcher.AddMessage<game.DropBlockFailMessage>();
+                game.DropBlockFailMessage message = m_messageDispatcher.AddMessage<game.DropBlockFailMessage>();
                 message.block = m_block;
             }
 

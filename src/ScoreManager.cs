@@ -425,16 +425,14 @@ public class ScoreManager : MonoBehaviour
                 m_boostedAtStart = true;
             }
 
-            int boostedMultipier = BoostedMultiplierValue;
-
             //NOTE: Add MultiplierUpdatedMessage to queue
             game.MultiplierUpdatedMessage multiplierMessage = game.GameContext.messageDispatcher.AddMessage<game.MultiplierUpdatedMessage>();
-            multiplierMessage.newMultiplier = boostedMultipier;
+            multiplierMessage.newMultiplier = BoostedMultiplierValue;
             multiplierMessage.lastMultiplier = m_multiplier;
             multiplierMessage.isBoostedMultiplier = true;
 
             // Replaces the multiplier whatever it was, and every applied boost is counted.
-            m_multiplier = boostedMultipier;
+            m_multiplier = BoostedMultiplierValue;
             ++m_boosts;
 
             //NOTE: Add MultiplierBoostedMessage to queue

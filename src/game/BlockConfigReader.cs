@@ -64,8 +64,8 @@ namespace game
             // kept, in file order.
             for (int i = 0; i < jsonObj.list.Count; ++i)
             {
-                string key = (string)jsonObj.keys[i];
-                JSONObject item = (JSONObject)jsonObj.list[i];
+                string key = jsonObj.keys[i];
+                JSONObject item = jsonObj.list[i];
                 if (item == null)
                     continue;
 
