@@ -101,7 +101,7 @@ public class BlockPicker : MonoBehaviour
         if (hits > 0)
         {
             GameObject obj = m_colliders[0].gameObject;
-            if (obj.CompareTag("BlockPickArea"))
+            if (obj.CompareTag(game.Constants.blockPickAreaTag))
             {
                 BlockPickArea pickArea = obj.GetComponent<BlockPickArea>();
                 if (pickArea != null && pickArea.hasBlock)

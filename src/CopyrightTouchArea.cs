@@ -52,7 +52,7 @@ public class CopyrightTouchArea : MonoBehaviour
   private void SetPositionAndSize()
   {
     // Find the Y position for the top of the marker.
-    GameObject bar          = GameObject.FindWithTag("BarMarker");
+    GameObject bar          = GameObject.FindWithTag(game.Constants.barMarker);
     // The marker position is treated as a screen point. A GameObject tagged BarMarker must exist
     // in the scene.
     Vector3 barWorldPos     = game.GameHelper.ConvertScreenToWorldPoint(bar.transform.position, Camera.main);
@@ -79,7 +79,7 @@ public class CopyrightTouchArea : MonoBehaviour
     if (hits > 0)
     {
       GameObject area       = m_colliders[0].gameObject;
-      if (area.CompareTag("CopyrightArea"))
+      if (area.CompareTag(game.Constants.copyrightArea))
       {
         float time          = Time.time;
         int count           = m_taps.Count;

@@ -13,7 +13,7 @@ public class MainState : MonoBehaviour
 
 	private void Awake()
 	{
-		Debug.Log("+++++++++++ Welcome to Block Tile Puzzle +++++++++++");
+		Debug.Log(game.Constants.welcomeLog);
 
 		// Runs in Awake so shared state exists before any Start.
 		game.GameContext.Initialize();

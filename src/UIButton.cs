@@ -124,7 +124,7 @@ public class UIButton : UnityEngine.MonoBehaviour
 		GameHelper.LogEvent(EventCategory.Button, EventAction.Website);
 
 		OpenUrlMessage message = messageDispatcher.AddMessage<OpenUrlMessage>();
-		message.url = "http://www.zenmelio.example";
+		message.url = Constants.homepageUrl;
 		
 		GameHelper.PlayButtonSound();
 	}
@@ -134,7 +134,7 @@ public class UIButton : UnityEngine.MonoBehaviour
 		GameHelper.LogEvent(EventCategory.Button, EventAction.Website);
 
 		OpenUrlMessage message = messageDispatcher.AddMessage<OpenUrlMessage>();
-		message.url = "http://www.zenmelio.example/privacy-policy";
+		message.url = Constants.privacyPolicyUrl;
 		
 		GameHelper.PlayButtonSound();
 	}
@@ -165,7 +165,7 @@ public class UIButton : UnityEngine.MonoBehaviour
 
 		OpenUrlMessage message = messageDispatcher.AddMessage<OpenUrlMessage>();
 		// A market: scheme link that needs a store app able to open it.
-		message.url = "market://details?id=com.zenmelio.blocktilepuzzle";
+		message.url = Constants.storeUrl;
 		
 		GameHelper.PlayButtonSound();
 	}
@@ -175,7 +175,7 @@ public class UIButton : UnityEngine.MonoBehaviour
 		GameHelper.LogEvent(EventCategory.Button, EventAction.Facebook);
 
 		OpenUrlMessage message = messageDispatcher.AddMessage<OpenUrlMessage>();
-		message.url = "http://www.facebook.com/blocktilepuzzle";
+		message.url = Constants.facebookUrl;
 		
 		GameHelper.PlayButtonSound();
 	}
@@ -185,7 +185,7 @@ public class UIButton : UnityEngine.MonoBehaviour
 		GameHelper.LogEvent(EventCategory.Button, EventAction.Twitter);
 
 		OpenUrlMessage message = messageDispatcher.AddMessage<OpenUrlMessage>();
-		message.url = "http://www.twitter.com/zenmelio";
+		message.url = Constants.twitterUrl;
 		
 		GameHelper.PlayButtonSound();
 	}
