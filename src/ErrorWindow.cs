@@ -5,7 +5,7 @@ public class ErrorWindow : GUIWindowBase
 	// debug, when an error occur, we raised a modal dialog and break
 	public bool breakOnError = true;
 	
-	// Error to bedisplayed
+	// Error to be displayed
 	public string errorText { private get; set; }
 	
 	void Start()

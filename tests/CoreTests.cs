@@ -1,4 +1,4 @@
-// The shared parts every job rests on: the savegame, the message center, the config readers and
+// The shared parts the game rests on: the savegame, the message center, the config readers and
 // the ring buffer.
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// The host's jobs: starting the game, the menu, the credits, sounds and analytics.
+// The host: starting the game, the menu, the credits, sounds and analytics.
 using System.IO;
 using System.Linq;
 using game;
