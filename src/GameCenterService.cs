@@ -134,11 +134,11 @@ class GameCenterService : game.IGameService
 #if UNITY_IOS
     Social.LoadAchievements((achievements) =>
     {
-      int foundId = Array.FindIndex<IAchievement>(achievements, x => x.id.Equals(achievementId));
+      int foundIndex = Array.FindIndex<IAchievement>(achievements, x => x.id.Equals(achievementId));
 
-      if (foundId >= 0)
+      if (foundIndex >= 0)
       {
-        float result = Math.Max(0.0f, Math.Min((float)(achievements[foundId].percentCompleted + (100.0f / steps)), 100.0f));
+        float result = Math.Max(0.0f, Math.Min((float)(achievements[foundIndex].percentCompleted + (100.0f / steps)), 100.0f));
         ReportAchievement(achievementId, result);
       }
     });

@@ -25,18 +25,18 @@ namespace game
       {
         string keyValue = jsonObject.keys[i];
 
-        JSONObject list = jsonObject.list[i];
-        if (list == null)
+        JSONObject item = jsonObject.list[i];
+        if (item == null)
         {
           continue;
         }
 
         if (keyValue == "colors")
         {
-          for (int j = 0, t = list.list.Count; j < t; ++j)
+          for (int j = 0, t = item.list.Count; j < t; ++j)
           {
-            string keyName      = list.keys[j];
-            Color32 color       = ReadHexColor(list.list[j].str);
+            string keyName      = item.keys[j];
+            Color32 color       = ReadHexColor(item.list[j].str);
             // Dictionary.Add throws on a name already present, including one added by an earlier
             // Read.
             colors.Add(keyName, color);
